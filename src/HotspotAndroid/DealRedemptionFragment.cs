@@ -116,9 +116,9 @@ namespace HotspotAndroid
 
 			int typeResourceId = 0;
 
-			// Inactive and Unknown hide the voucher entirely and only reset the barcode icon to
+			// Inactive and Loading hide the voucher entirely and only reset the barcode icon to
 			// idle.
-			if (viewModel.Status == ItemRedemptionViewModelBase.DealRedemptionStatus.Inactive || viewModel.Status == ItemRedemptionViewModelBase.DealRedemptionStatus.Unknown) {
+			if (viewModel.Status == ItemRedemptionViewModelBase.DealRedemptionStatus.Inactive || viewModel.Status == ItemRedemptionViewModelBase.DealRedemptionStatus.Loading) {
 				voucherView.Visibility = ViewStates.Gone;
 				typeResourceId = Resource.Drawable.barcode_icon_idle;
 			} else {

@@ -114,7 +114,7 @@ namespace HotspotAndroid
 			contentHeader.TextFormatted = presModel.HeaderContent.GetFormattedText ();
 
 			// Items with no social source get neither a source logo nor a follow toggle.
-			if (presModel.ItemSource == FavoriteFeedViewModel.Source.None) {
+			if (presModel.ItemSource == FavoriteFeedViewModel.Source.UserActivity) {
 				socialSourceImageView.Visibility = ViewStates.Gone;
 				xButtonTest.Visibility = ViewStates.Gone;
 			} else {

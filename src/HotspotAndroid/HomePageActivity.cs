@@ -86,7 +86,7 @@ namespace HotspotAndroid
 			InitHeaderView ();
 
 			// Init Model
-			var geolocator = new Geolocator (this) { DesiredAccuracy = Constants.LocationAccuracyMeters };
+			var geolocator = new Geolocator (this) { DesiredAccuracy = HotspotShared.Constants.LocationAccuracyMeters };
 			viewModel = new MainViewModel (geolocator);
 
 			// Init Left Drawer
@@ -243,7 +243,7 @@ namespace HotspotAndroid
 
 			if (e.NavType == NavigationRequestEventArgs.NavigationType.Modal) {
 				ft.SetCustomAnimations (Resource.Animation.slide_up, Resource.Animation.nothing, Resource.Animation.nothing, Resource.Animation.slide_down);
-			} else if (e.NavType == NavigationRequestEventArgs.NavigationType.Regular) {
+			} else if (e.NavType == NavigationRequestEventArgs.NavigationType.Push) {
 				ft.SetCustomAnimations (Resource.Animation.slide_in, Resource.Animation.nothing, Resource.Animation.slide_out, Resource.Animation.nothing);
 			} else if (e.NavType == NavigationRequestEventArgs.NavigationType.Replace) {
 				ft.SetTransition (FragmentTransit.FragmentFade);

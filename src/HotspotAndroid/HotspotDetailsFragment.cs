@@ -70,7 +70,7 @@ namespace HotspotAndroid
         /// </summary>
         private InfoBlurbView AddBlurb(LayoutInflater inflater, InfoBlurbPresModel viewData, LinearLayout rootLayout)
         {
-            var blurbView = InfoBlurbView.InitView(inflater, viewData, userBackgroundColor: true);
+            var blurbView = InfoBlurbView.InitView(inflater, viewData, v2: true);
             rootLayout.AddView (blurbView.RootView);
             if (viewData.Type == InfoBlurbPresModel.InfoType.Directions)
             {
@@ -230,7 +230,7 @@ namespace HotspotAndroid
         }
 
         /// <summary>
-        /// Runs doneHandler straight away, unless this is a first PublicAndFriends check-in and the
+        /// Runs doneHandler straight away, unless this is a first Friends check-in and the
         /// tutorial has not been seen yet. In that case doneHandler runs only if the tutorial is
         /// confirmed.
         /// </summary>
@@ -239,7 +239,7 @@ namespace HotspotAndroid
             var tutorialShown = Settings.CheckinPublicityShown;
 
             // show a tutorial if it's the first checkin and they haven't seen the modal yet
-            if (!tutorialShown && viewModel.Publicity == CheckinPublicity.PublicAndFriends)
+            if (!tutorialShown && viewModel.Publicity == CheckinPublicity.Friends)
             {
                 var fragment = new ManageFriendsTutorialFragment();
                 var transaction = FragmentManager.BeginTransaction();
@@ -280,7 +280,7 @@ namespace HotspotAndroid
 
         void SwitchPublicButton_CheckedChange (object sender, CompoundButton.CheckedChangeEventArgs e)
         {
-            viewModel.Publicity = e.IsChecked ? CheckinPublicity.PublicAndFriends : CheckinPublicity.PublicOnly;
+            viewModel.Publicity = e.IsChecked ? CheckinPublicity.Friends : CheckinPublicity.OnlyMe;
             // View is the fragment's root view. It is null before OnCreateView returns, so a
             // toggle can only come after creation.
             UpdateBottomBar (View);

@@ -63,7 +63,7 @@ namespace HotspotAndroid
 
 	public static class AndroidUtilities
 	{
-		public static ImageButton BuildImageButton(ImageButton button, int resourceId, Color focusColor, 
+		public static ImageButton BuildImageButton(this ImageButton button, int resourceId, Color focusColor, 
 			Color normalColor)
 		{
 			button.SetBackgroundColor (Color.Transparent);
@@ -102,7 +102,7 @@ namespace HotspotAndroid
 			}
 		}
 
-		public static void SetRefresherColors(SwipeRefreshLayout refresher)
+		public static void SetRefresherColors(this SwipeRefreshLayout refresher)
 		{
 			refresher.SetColorSchemeColors (Constants.HotspotOrange.AndroidColor.ToArgb (),
 				Constants.HappyHourPurple.AndroidColor.ToArgb (),
@@ -116,7 +116,7 @@ namespace HotspotAndroid
 			s.SetSpan (span, attribute.StartIndex, attribute.EndIndex, SpanTypes.ExclusiveExclusive);
 		}
 
-		public static SpannableString GetFormattedText(AttributedText t)
+		public static SpannableString GetFormattedText(this AttributedText t)
 		{
 			var result = new SpannableString (t.Text);
 			foreach (var att in t.Attributes) {

@@ -21,7 +21,7 @@ namespace HotspotAndroid
 		/// With simple set, only the two title lines are filled; description, times, image and
 		/// follow button are left untouched.
 		/// </summary>
-		public static void SetCardViewData(View view, HotspotListItemPresModel viewData, bool simple = false)
+		public static void SetCardViewData(this View view, HotspotListItemPresModel viewData, bool simple = false)
 		{
 			
 			var lineOneText = view.FindViewById<TextView>(Resource.Id.LineOneTitleText);
@@ -69,7 +69,7 @@ namespace HotspotAndroid
 			}
 		}
 
-		public static void SetSponsoredEventData(View view, EventCardPresModel viewData)
+		public static void SetSponsoredEventData(this View view, EventCardPresModel viewData)
 		{
 			var priceText = view.FindViewById<TextView>(Resource.Id.CardPriceText);
 			priceText.TextFormatted = AndroidUtilities.GetFormattedText(viewData.PriceDescription);

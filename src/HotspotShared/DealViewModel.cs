@@ -140,7 +140,7 @@ namespace HotspotShared
 
 			// The dash splits the bold label from the plain explanation; both strings must keep
 			// exactly one "-" before the explanation.
-			var publicityString = (Publicity == HotspotVisibilityEnum.Public) ? "Friends - I'm down with friends joining" : "Only Me - I want to keep this private";
+			var publicityString = (Publicity == CheckinPublicity.Friends) ? "Friends - I'm down with friends joining" : "Only Me - I want to keep this private";
 			var splitIdx = publicityString.IndexOf("-");
 			pres.PublicityDescription = new AttributedText (publicityString) {
 				Attributes = new System.Collections.Generic.List<TextAttribute> {

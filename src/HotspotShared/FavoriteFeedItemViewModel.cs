@@ -46,14 +46,14 @@ namespace HotspotShared
 			Utilities.ShowDialog (
 				message: string.Format ("Would you like to unfollow {0}?", j.name),
 				title: string.Format ("Unfollow {0}?", j.name),
-				affirmativeButtonText: "Unfollow",
-				onConfirmation: () => {
+				positiveButtonTitle: "Unfollow",
+				positiveButtonAction: () => {
 				// Despite the unfollow wording, this toggles, so it follows again if the place is
 				// not currently followed.
 				FavoriteFeedViewModel.Instance.ToggleFollowingForPlace (this.DealPlaceId);
 			},
-				cancelButtonText: "Cancel",
-				onDenial: null
+				negativeButtonTitle: "Cancel",
+				negativeButtonAction: null
 			);
 
 		}

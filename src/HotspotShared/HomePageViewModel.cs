@@ -240,8 +240,8 @@ namespace HotspotShared
 
 				RightButton = new NavigationButton {
 					ButtonType = FavoriteFeedViewModel.Instance.ShowingNewFeedIcon ? 
-						NavigationButton.ButtonEnum.HeartNewUnselected :
-						NavigationButton.ButtonEnum.HeartUnselected
+						NavigationButton.ButtonEnum.NewsFeedNewItems :
+						NavigationButton.ButtonEnum.NewsFeed
 				},
 
 				IsSegmentSwitcherShowing = true

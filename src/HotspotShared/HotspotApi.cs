@@ -33,8 +33,8 @@ namespace HotspotShared
 		}
 
 
-		string stagingUrl = "https://staging.example/api/";
-		string baseUrl = "https://api.example/api";
+		string stagingUrl = Environment.GetEnvironmentVariable("HOTSPOT_STAGING_URL") ?? "https://staging.example/api/";
+		string baseUrl = Environment.GetEnvironmentVariable("HOTSPOT_API_URL") ?? "https://api.example/api";
 		/// <summary>
 		/// Remembers the server chosen at construction so SwitchToProd can return to it after a
 		/// switch to staging.

@@ -1,0 +1,57 @@
+// Starts the server replacement once for the test process and drives the app through the host's own commands.
+using System.Text.RegularExpressions;
+using AndroidHost;
+using HotspotServer;
+using HotspotShared;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace HotspotTests;
+
+public static class TestApp
+{
+	public static readonly ApiServer Server = StartServer();
+	static int runs;
+
+	static ApiServer StartServer()
+	{
+		Environment.SetEnvironmentVariable("HOTSPOT_API_URL", null);
+		Environment.SetEnvironmentVariable("HOTSPOT_POSITION", null);
+		return HostCommands.StartServerIfNeeded();
+	}
+
+	/// <summary>A fresh device: new data folder (signed out), a new client as at process start, the launcher activity.</summary>
+	public static string Start(string dataDir = null)
+	{
+		_ = Server;
+		Environment.SetEnvironmentVariable("HOTSPOT_DATA_DIR", dataDir ?? NewDataDir());
+		HotspotApi.Instance.ResetClient();
+		return HostCommands.StartApp();
+	}
+
+	public static string NewDataDir() =>
+		Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "hotspot-tests", Environment.ProcessId + "-" + ++runs)).FullName;
+
+	public static string Run(string command) => HostCommands.Run(command);
+
+	/// <summary>Runs the commands in order and answers the last screen.</summary>
+	public static string Run(params string[] commands) => commands.Aggregate("", (_, c) => Run(c));
+
+	static readonly Random random = new();
+	public static string NewPhone() => "415" + random.Next(2000000, 9999999);
+
+	/// <summary>Signs up by e-mail with a new phone and the printed code; answers home's screen and the phone.</summary>
+	public static (string screen, string phone) SignUp(string promo = "", string name = "Test Person")
+	{
+		Start();
+		var phone = NewPhone();
+		Run("tap SIGN UP WITH EMAIL", "type firstTextField " + name, "type thirdTextField " + phone);
+		if (promo.Length > 0) Run("type fourthTextField " + promo);
+		Run("tap Register");
+		Run("type secondTextField " + Server.LastCodeFor(phone), "tap nextButton");
+		return (Run("tap LATER"), phone);
+	}
+
+	public static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
+}
