@@ -8,9 +8,9 @@ using Android.Views;
 
 namespace Android.App
 {
-	public class Activity : ContextThemeWrapper
+	public class Activity : ContextWrapper
 	{
-		public Activity() { }
+		public Activity() : base(null) { }
 		protected Activity(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public Intent Intent { get; set; }
@@ -63,12 +63,6 @@ namespace Android.App
 			content.RemoveAllViews();
 			LayoutInflater.Inflate(layoutResID, content, true);
 		}
-		public void SetContentView(View view)
-		{
-			var content = Window.ContentFrame;
-			content.RemoveAllViews();
-			content.AddView(view);
-		}
 
 		public View FindViewById(int id) => Window.DecorView.FindViewById(id);
 		public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
@@ -79,12 +73,11 @@ namespace Android.App
 		{
 			if (UiLoop.IsUiThread) action(); else UiLoop.Post(action);
 		}
-		public void RunOnUiThread(Java.Lang.IRunnable action) => RunOnUiThread(action.Run);
 
 		public override string ToString() => GetType().Name;
 	}
 
-	public class SuperNotCalledException : Exception
+	internal sealed class SuperNotCalledException : Exception
 	{
 		public SuperNotCalledException(string message) : base(message) { }
 	}
@@ -115,7 +108,7 @@ namespace Android.App
 			CustomView = view;
 		}
 
-		public new class LayoutParams : ViewGroup.MarginLayoutParams
+		public class LayoutParams : ViewGroup.MarginLayoutParams
 		{
 			public LayoutParams(int width, int height) : base(width, height) { }
 		}

@@ -25,14 +25,12 @@ namespace Android.App
 		internal bool Hidden;
 		internal bool Cancelable = true;
 		internal Action DismissListener;
-		internal DialogFragment OwnerFragment;
 		internal string Title;
 
 		public event EventHandler CancelEvent;
 
 		public void SetTitle(string title) { Title = title; }
 		public void SetContentView(View view) { Window.ContentFrame.RemoveAllViews(); Window.ContentFrame.AddView(view); }
-		public void SetContentView(int layoutResID) { Window.ContentFrame.RemoveAllViews(); LayoutInflater.From(Context).Inflate(layoutResID, Window.ContentFrame, true); }
 		public View FindViewById(int id) => Window.DecorView.FindViewById(id);
 		public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
 		public void SetCancelable(bool flag) { Cancelable = flag; }

@@ -1,7 +1,6 @@
 // Stand-in for Mono.Android's Android.App.Fragment and DialogFragment.
 using System;
 using Android.Content;
-using Android.Content.Res;
 using Android.Host;
 using Android.OS;
 using Android.Views;
@@ -16,7 +15,6 @@ namespace Android.App
 		// Set by the fragment manager.
 		internal int State; // 0 none, 1 created, 2 view created and activity created, 3 started, 4 resumed
 		internal int ContainerId;
-		internal bool InBackStack;
 		internal FragmentManager Manager;
 		internal bool SuperCalled;
 		internal bool IsDetachedInternal;
@@ -31,9 +29,6 @@ namespace Android.App
 		public View View { get; internal set; }
 		internal string Tag { get; set; }
 		public int Id => ContainerId;
-		internal bool IsRemoving;
-		public Resources Resources => Device.Resources;
-		public string GetString(int resId) => Device.Resources.GetString(resId);
 
 		public virtual void OnCreate(Bundle savedInstanceState) { SuperCalled = true; }
 		public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
@@ -85,7 +80,6 @@ namespace Android.App
 			viewDestroyed = false;
 			dismissed = false;
 			Dialog = new Dialog(Activity, theme);
-			Dialog.OwnerFragment = this;
 			return LayoutInflater.From(Dialog.Context);
 		}
 

@@ -101,7 +101,6 @@ namespace Android.App
 			f.ContainerId = containerId;
 			if (tag != null) f.Tag = tag;
 			f.Manager = this;
-			f.IsRemoving = false;
 			added.Add(f);
 			MoveToState(f, HostState);
 		}
@@ -109,7 +108,6 @@ namespace Android.App
 		void RemoveFragment(Fragment f, bool keepForBackStack)
 		{
 			if (!added.Remove(f)) return;
-			f.IsRemoving = true;
 			if (keepForBackStack) { retained.Add(f); MoveToState(f, 1); }
 			else { retained.Remove(f); MoveToState(f, 0); }
 		}

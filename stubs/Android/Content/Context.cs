@@ -27,7 +27,6 @@ namespace Android.Content
 		public abstract ComponentName StartService(Intent service);
 		public abstract void SendBroadcast(Intent intent);
 		public virtual void StartActivity(Type type) => StartActivity(new Intent(this, type));
-		public string GetString(int resId) => Resources.GetString(resId);
 		public virtual ApplicationInfo ApplicationInfo => Device.AppInfo;
 	}
 
@@ -46,12 +45,6 @@ namespace Android.Content
 		public override void StartActivity(Intent intent) => Device.StartActivity(this, intent, -1, null);
 		public override ComponentName StartService(Intent service) => Device.StartService(this, service);
 		public override void SendBroadcast(Intent intent) => Device.SendBroadcast(this, intent);
-	}
-
-	public class ContextThemeWrapper : ContextWrapper
-	{
-		public ContextThemeWrapper() : base(null) { }
-		protected ContextThemeWrapper(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
 	}
 
 	public class ComponentName : Java.Lang.Object
@@ -90,11 +83,6 @@ namespace Android.Content
 	{
 		void Dismiss();
 		void Cancel();
-	}
-
-	public interface IDialogInterfaceOnClickListener : Android.Runtime.IJavaObject
-	{
-		void OnClick(IDialogInterface dialog, int which);
 	}
 
 	public class DialogClickEventArgs : EventArgs

@@ -31,6 +31,7 @@ namespace Android.Host
 			System.Globalization.CultureInfo.CurrentCulture = locale;
 			UiLoop.EnsureStarted();
 			UiLoop.Crash = OnCrash;
+			foreignBusy = BusyWorkers();
 			UiLoop.Invoke(() => {
 				System.Globalization.CultureInfo.CurrentCulture = locale;
 				System.Globalization.CultureInfo.CurrentUICulture = locale;
@@ -49,24 +50,36 @@ namespace Android.Host
 			Device.ExitApp("crash: " + e.GetType().FullName + ": " + e.Message);
 		}
 
-		/// <summary>Runs until the UI queue has nothing due within a second and no thread-pool work runs or waits,
-		/// for a quiet 250 ms (at most 15 s).</summary>
+		/// <summary>Thread-pool threads busy with work that is not the app's (e.g. a test runner's), counted when the app
+		/// starts and adjusted when a wait ends.</summary>
+		static int foreignBusy;
+
+		/// <summary>Busy thread-pool worker threads, not counting the caller's.</summary>
+		static int BusyWorkers()
+		{
+			ThreadPool.GetAvailableThreads(out int available, out _);
+			ThreadPool.GetMaxThreads(out int max, out _);
+			return max - available - (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0);
+		}
+
+		/// <summary>Runs until the app is idle: the UI queue has nothing due within a second, and no thread-pool work
+		/// waits or runs (beyond the foreign work counted at the start), for a quiet 250 ms; at most 15 s.</summary>
 		public static void RunUntilIdle() => RunUntilIdle(TimeSpan.FromSeconds(15));
 
 		public static void RunUntilIdle(TimeSpan max)
 		{
 			var sw = Stopwatch.StartNew();
 			long quietSince = -1;
-			int self = Thread.CurrentThread.IsThreadPoolThread ? 1 : 0;
 			while (sw.Elapsed < max) {
-				ThreadPool.GetAvailableThreads(out int availableWorkers, out _);
-				ThreadPool.GetMaxThreads(out int maxWorkers, out _);
-				bool quiet = UiLoop.IsQuiet(1000) && ThreadPool.PendingWorkItemCount == 0 && maxWorkers - availableWorkers <= self;
+				int busy = BusyWorkers();
+				bool quiet = UiLoop.IsQuiet(1000) && ThreadPool.PendingWorkItemCount == 0 && busy <= foreignBusy;
 				if (!quiet) quietSince = -1;
 				else if (quietSince < 0) quietSince = sw.ElapsedMilliseconds;
-				else if (sw.ElapsedMilliseconds - quietSince >= 250) return;
+				else if (sw.ElapsedMilliseconds - quietSince >= 250) { foreignBusy = busy; return; }
 				Thread.Sleep(10);
 			}
+			// Still busy after the longest wait: what keeps running is taken as not the app's from now on.
+			if (UiLoop.IsQuiet(1000) && ThreadPool.PendingWorkItemCount == 0) foreignBusy = BusyWorkers();
 		}
 
 		/// <summary>Runs an action on the UI thread and waits for it (for the host program, e.g. to deliver a push).
@@ -77,6 +90,7 @@ namespace Android.Host
 		{
 			try { action(); }
 			catch (HostCommandException) { throw; }
+			catch (ProcessExitException) { }
 			catch (Exception e) { OnCrash(e); }
 		}
 
@@ -108,7 +122,9 @@ namespace Android.Host
 
 		public static void Item(string listId, int position) => UiLoop.Invoke(() => {
 			var list = ScreenText.Find(listId, v => v is AdapterView) as AdapterView ?? throw new HostCommandException("no visible list '" + listId + "'");
-			AppCode(() => list.HostItemClick(position));
+			bool taken = false;
+			AppCode(() => taken = list.HostItemClick(position));
+			if (!taken) throw new HostCommandException("row " + position + " takes no click (not enabled, or no ItemClick handler)");
 		});
 
 		public static void Back() => UiLoop.Invoke(() => AppCode(() => {
@@ -150,7 +166,8 @@ namespace Android.Host
 			object result = null;
 			var t = new Thread(() => {
 				try { result = m.Invoke(obj, arg == null ? null : new object[] { arg }); }
-				catch (TargetInvocationException e) { UiLoop.Post(() => OnCrash(e.InnerException)); }
+				catch (TargetInvocationException e) when (!(e.InnerException is ProcessExitException)) { UiLoop.Post(() => OnCrash(e.InnerException)); }
+				catch (TargetInvocationException) { }
 			}) { IsBackground = true, Name = "JavaBridge" };
 			t.Start();
 			t.Join();

@@ -7,10 +7,13 @@ using System.Threading;
 
 namespace Android.Host
 {
+	/// <summary>Thrown by JavaSystem.Exit so that the app's code does not go on; the UI loop drops it.</summary>
+	internal sealed class ProcessExitException : Exception { }
+
 	/// <summary>The UI thread. Messages run in order of due time (then of posting).</summary>
 	public static class UiLoop
 	{
-		sealed class Message { public long Due; public long Seq; public Action Action; public object Token; }
+		sealed class Message { public long Due; public long Seq; public Action Action; }
 
 		static readonly object gate = new object();
 		static readonly List<Message> queue = new List<Message>();
@@ -41,19 +44,13 @@ namespace Android.Host
 		/// <summary>Drops every queued message (a new run of the app).</summary>
 		internal static void Clear() { lock (gate) queue.Clear(); }
 
-		public static void Post(Action action, long delayMillis = 0, object token = null)
+		public static void Post(Action action, long delayMillis = 0)
 		{
 			EnsureStarted();
 			lock (gate) {
-				queue.Add(new Message { Due = Now + Math.Max(0, delayMillis), Seq = ++seq, Action = action, Token = token });
+				queue.Add(new Message { Due = Now + Math.Max(0, delayMillis), Seq = ++seq, Action = action });
 				Monitor.PulseAll(gate);
 			}
-		}
-
-		/// <summary>Removes queued messages with this token (Handler.RemoveCallbacks).</summary>
-		public static void Remove(object token)
-		{
-			lock (gate) queue.RemoveAll(m => m.Token != null && Equals(m.Token, token));
 		}
 
 		/// <summary>Runs the action on the UI thread and waits for it; exceptions come back to the caller. A UI thread
@@ -104,6 +101,7 @@ namespace Android.Host
 					}
 				}
 				try { next.Action(); }
+				catch (ProcessExitException) { }
 				catch (Exception e) { Crash?.Invoke(e); }
 				finally { lock (gate) running = false; }
 			}

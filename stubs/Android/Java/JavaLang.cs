@@ -1,4 +1,5 @@
-// Stand-in for Mono.Android's Java.Lang binding: the Java object base, runnables, JavaSystem, exceptions.
+// Stand-in for Mono.Android's Java.Lang binding: the Java object base, strings, JavaSystem, exceptions (and the
+// Java.Interop Export attribute).
 using System;
 using Android.Runtime;
 
@@ -29,18 +30,6 @@ namespace Java.Lang
 		string ToString();
 	}
 
-	public interface IRunnable : IJavaObject
-	{
-		void Run();
-	}
-
-	public class Runnable : Object, IRunnable
-	{
-		readonly Action action;
-		public Runnable(Action handler) { action = handler; }
-		public virtual void Run() => action?.Invoke();
-	}
-
 	public class Throwable : System.Exception
 	{
 		public Throwable() { }
@@ -61,8 +50,13 @@ namespace Java.Lang
 	public static class JavaSystem
 	{
 		public static long CurrentTimeMillis() => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-		/// <summary>Ends the app as a process end would: every activity and dialog is gone; the host sees it.</summary>
-		public static void Exit(int status) => Android.Host.Device.ExitApp("JavaSystem.Exit(" + status + ")");
+		/// <summary>Ends the app as a process end would: every activity and dialog is gone; the host sees it. Like the
+		/// real call it does not return (the rest of the UI message is abandoned).</summary>
+		public static void Exit(int status)
+		{
+			Android.Host.Device.ExitApp("JavaSystem.Exit(" + status + ")");
+			throw new Android.Host.ProcessExitException();
+		}
 	}
 }
 

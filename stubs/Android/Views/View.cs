@@ -76,9 +76,7 @@ namespace Android.Views
 
 		// UI thread
 		public bool Post(Action action) { UiLoop.Post(action); return true; }
-		public bool Post(Java.Lang.IRunnable action) { UiLoop.Post(action.Run, 0, action); return true; }
 		public bool PostDelayed(Action action, long delayMillis) { UiLoop.Post(action, delayMillis); return true; }
-		public bool PostDelayed(Java.Lang.IRunnable action, long delayMillis) { UiLoop.Post(action.Run, delayMillis, action); return true; }
 
 		public virtual bool OnTouchEvent(MotionEvent e) => false;
 		public virtual void Draw(Android.Graphics.Canvas canvas) { }
