@@ -20,8 +20,8 @@ namespace HotspotAndroid
     {
         private SwipeRefreshLayout refresher;
         /// <summary>
-        /// Starts as true, so the spinner shows on first display. It holds the requested state
-        /// until the refresher exists.
+        /// Starts as true, so the spinner shows on first display. It holds the last requested
+        /// state, which the delayed call in OnCreateView applies.
         /// </summary>
         private bool _isRefreshing = true;
 
@@ -54,8 +54,8 @@ namespace HotspotAndroid
             }
             set 
             {
-                if (refresher == null) _isRefreshing = value;
-                else refresher.Refreshing = value;
+                _isRefreshing = value;
+                if (refresher != null) refresher.Refreshing = value;
             }
         }
 

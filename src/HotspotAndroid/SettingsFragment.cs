@@ -112,7 +112,7 @@ namespace HotspotAndroid
                 case SettingsViewModel.SettingsType.Feedback:
                     var email = new Intent (Android.Content.Intent.ActionSend);
                     email.SetType ("message/rfc822");
-                    email.PutExtra (Android.Content.Intent.ExtraEmail, Constants.FeedbackEmail);
+                    email.PutExtra (Android.Content.Intent.ExtraEmail, new [] { Constants.FeedbackEmail });
                     email.PutExtra (Android.Content.Intent.ExtraSubject, "Feedback");
                     try
                     {

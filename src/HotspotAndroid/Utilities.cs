@@ -791,6 +791,11 @@ namespace HotspotAndroid
             return this.dealFragment.GetNavigationBarView();
         }
 
+        public override void RightNavigationButtonClicked()
+        {
+            dealFragment.RightNavigationButtonClicked();
+        }
+
         public override string GetTag()
         {
             return dealFragment.GetTag();

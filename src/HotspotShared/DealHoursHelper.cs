@@ -97,6 +97,14 @@ namespace HotspotShared
 								EndTime = dayModel.EndTime + DealTime.DaySeconds * 7
 							};
 							weeklyTimes.Add (weekLaterModel.StartTime, weekLaterModel);
+							// A block running past the end of the week also covers the first hours of the week.
+							if (dayModel.EndTime > DealTime.DaySeconds * 7) {
+								var weekEarlierModel = new DealTime {
+									StartTime = dayModel.StartTime - DealTime.DaySeconds * 7,
+									EndTime = dayModel.EndTime - DealTime.DaySeconds * 7
+								};
+								weeklyTimes.Add (weekEarlierModel.StartTime, weekEarlierModel);
+							}
 						}
 					}
 				}

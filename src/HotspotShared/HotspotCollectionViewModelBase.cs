@@ -43,8 +43,7 @@ namespace HotspotShared
 		/// </summary>
 		public void TriggerViewReload ()
 		{
-			// Throws if no handler is attached, since the event is invoked without a null check.
-			DataReloadRequested.Invoke (this, null);
+			DataReloadRequested?.Invoke (this, null);
 		}
 
 		/// <summary>

@@ -373,13 +373,14 @@ namespace HotspotShared
 			// SavedUser is only read after the login check, which guards it against null.
 			if (Settings.IsLoggedIn && allowables.Contains (Settings.SavedUser.normalized_phone)) {
 				string settingLabel = string.Empty;
+				Action switchServer;
 				if (Settings.UsingStagingServer) {
 					// Turn off the staging server
-					HotspotApi.Instance.SwitchToProd ();
+					switchServer = HotspotApi.Instance.SwitchToProd;
 					settingLabel = "production server";
 				} else {
 					// Turn it on b/c we're not using staging server
-					HotspotApi.Instance.SwitchToStaging ();
+					switchServer = HotspotApi.Instance.SwitchToStaging;
 					settingLabel = "staging server";
 				}
 
@@ -390,6 +391,7 @@ namespace HotspotShared
 					() => {
 						// Flipping the flag after the switch keeps the saved setting in step with
 						// the server just chosen.
+						switchServer ();
 						Settings.UsingStagingServer = !Settings.UsingStagingServer;
 						successAction();
 					},

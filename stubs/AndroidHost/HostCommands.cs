@@ -10,7 +10,7 @@ namespace AndroidHost
 	public static class HostCommands
 	{
 		public const string Help =
-			"screen | tap <id or text> (or <list id>[<row>]/<id or text>) | type <id> <text> | item <id> <position> | back | " +
+			"screen | tap <id or text> (or <list id>[<row>]/<id or text>) | swipe <id or text> [right] | type <id> <text> | item <id> <position> | back | " +
 			"dialog <button text> | js <name>.<method> [arg] | pick <file> | push <message> | notification | wait <ms> | quit";
 
 		/// <summary>Unless HOTSPOT_API_URL is set, starts the server replacement on a free loopback port and points the
@@ -62,6 +62,11 @@ namespace AndroidHost
 					if (parts.Length != 2 || !int.TryParse(parts[1], NumberStyles.Integer, CultureInfo.InvariantCulture, out int pos))
 						throw new HostCommandException("usage: item <id> <position>");
 					AndroidDevice.Item(parts[0], pos);
+					break;
+				}
+				case "swipe": {
+					bool right = rest.EndsWith(" right", StringComparison.OrdinalIgnoreCase);
+					AndroidDevice.Swipe(Need(right ? rest.Substring(0, rest.Length - 6).Trim() : rest, "swipe <id or text> [right]"), !right);
 					break;
 				}
 				case "back": AndroidDevice.Back(); break;

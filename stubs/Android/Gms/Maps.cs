@@ -1,7 +1,7 @@
 // Stand-in for Google Play services' maps binding (Android.Gms.Maps): MapFragment (its view a MapView), GoogleMap,
 // GoogleMapOptions, IOnMapReadyCallback, CameraUpdateFactory. The map keeps its markers and camera; on the
 // host's screen it is one line with the camera's centre and a line per marker, and a tap on a marker's
-// title clicks it.
+// title clicks it; a swipe drags it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -118,6 +118,19 @@ namespace Android.Gms.Maps
 		}
 
 		public override bool OnHostTap() => false;
+
+		float downX;
+		/// <summary>A drag moves the map with the finger: the camera goes the other way by as far, at the map's scale.</summary>
+		public override bool OnTouchEvent(MotionEvent e)
+		{
+			if (e.Action == MotionEventActions.Down) downX = e.GetX();
+			else if (e.Action == MotionEventActions.Up) {
+				var c = map.CameraPosition;
+				double degreesPerPixel = 360.0 / (256 * Math.Pow(2, c.Zoom) * Device.Density);
+				map.MoveCamera(CameraUpdateFactory.NewLatLngZoom(new LatLng(c.Target.Latitude, c.Target.Longitude - (e.GetX() - downX) * degreesPerPixel), c.Zoom));
+			}
+			return true;
+		}
 
 		/// <summary>A marker's line on the screen: its title; a tap on it clicks the marker.</summary>
 		sealed class MarkerView : View

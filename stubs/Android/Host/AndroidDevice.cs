@@ -144,6 +144,24 @@ namespace Android.Host
 			top.OnBackPressed();
 		}));
 
+		/// <summary>Drags a finger across the visible view (leftwards, or rightwards): the touches go to it, and up to its
+		/// parents until one takes them, as a pager does; when none does, to what fills it (e.g. a map in a frame).</summary>
+		public static void Swipe(string idOrText, bool leftwards) => UiLoop.Invoke(() => {
+			var view = ScreenText.Find(idOrText, v => true) ?? throw new HostCommandException("no visible view with id or text '" + idOrText + "'");
+			AppCode(() => {
+				var chain = new List<View>();
+				for (var v = view; v != null; v = v.Parent as View) chain.Add(v);
+				foreach (var v in chain.Concat(ScreenText.Walk(view).Skip(1))) {
+					float from = v.Width * (leftwards ? 0.9f : 0.1f), to = v.Width * (leftwards ? 0.1f : 0.9f), y = v.Height / 2f;
+					if (!v.OnTouchEvent(new MotionEvent(MotionEventActions.Down, from, y))) continue;
+					v.OnTouchEvent(new MotionEvent(MotionEventActions.Move, to, y));
+					v.OnTouchEvent(new MotionEvent(MotionEventActions.Up, to, y));
+					return;
+				}
+				throw new HostCommandException("nothing there takes a swipe");
+			});
+		});
+
 		/// <summary>Presses the button with that text on the open dialog (the top one first).</summary>
 		public static void Dialog(string buttonText) => UiLoop.Invoke(() => {
 			foreach (var d in Enumerable.Reverse(Device.Dialogs).Where(d => !d.Hidden).ToList()) {

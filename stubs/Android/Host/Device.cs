@@ -270,6 +270,8 @@ namespace Android.Host
 			if (type == null) {
 				if (intent.Component != null && typeof(Service).IsAssignableFrom(intent.Component.Type ?? typeof(object)))
 					throw new Java.Lang.IllegalArgumentException("not an activity: " + intent.Component.ClassName);
+				if (NoMailApp(intent.Action == Intent.ActionChooser ? intent.Extras?.Get(Intent.ExtraIntent) as Intent : intent))
+					throw new ActivityNotFoundException("No Activity found to handle " + intent);
 				// An intent for another app: recorded for the host, which may answer it (pick).
 				OutsideIntents.Add(new OutsideIntent { Intent = intent, RequestCode = requestCode, Caller = caller, From = fromActivity });
 				return;
@@ -277,6 +279,10 @@ namespace Android.Host
 			PendingStarts++;
 			UiLoop.Post(() => { PendingStarts--; LaunchActivity(type, intent, requestCode, caller, fromActivity); });
 		}
+
+		/// <summary>An e-mail intent when HOTSPOT_MAIL_APP is "none" (the device has no e-mail app).</summary>
+		static bool NoMailApp(Intent i) => i != null && System.Environment.GetEnvironmentVariable("HOTSPOT_MAIL_APP") == "none"
+			&& ((i.Action == Intent.ActionSend && i.Type == "message/rfc822") || (i.Action == Intent.ActionSendto && i.Data?.Scheme == "mailto"));
 
 		static void LaunchActivity(Type type, Intent intent, int requestCode, object caller, Activity from)
 		{

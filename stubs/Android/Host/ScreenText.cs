@@ -25,7 +25,7 @@ namespace Android.Host
 
 		internal static IEnumerable<View> AllVisible() => Roots().SelectMany(Walk);
 
-		static IEnumerable<View> Walk(View v)
+		internal static IEnumerable<View> Walk(View v)
 		{
 			yield return v;
 			foreach (var c in v.ScreenChildren.ToList())
@@ -110,7 +110,7 @@ namespace Android.Host
 			string id = Device.IdName(v.Id);
 			if (id == "content") id = null;
 			string text = v.ScreenText;
-			string image = (v as ImageView)?.ImageName;
+			string image = (v as ImageView)?.ImageName ?? (v is Button && text == null ? Device.DrawableName(v.Background) : null);
 			string hint = v is TextView tv && string.IsNullOrEmpty(tv.Text) && !string.IsNullOrEmpty(tv.Hint) ? tv.Hint : null;
 			bool ownLine = text != null || id != null || image != null || hint != null;
 			int childDepth = ownLine ? depth + 1 : depth;

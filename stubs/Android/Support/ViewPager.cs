@@ -76,6 +76,17 @@ namespace Android.Support.V4.View
 
 		public void SetPageTransformer(bool reverseDrawingOrder, IPageTransformer transformer) { this.transformer = transformer; }
 
+		float downX;
+		/// <summary>A drag of more than a quarter of the width pages on: leftwards to the next page, rightwards back.</summary>
+		public override bool OnTouchEvent(MotionEvent e)
+		{
+			if (adapter == null || adapter.Count == 0) return false;
+			if (e.Action == MotionEventActions.Down) downX = e.GetX();
+			else if (e.Action == MotionEventActions.Up && Math.Abs(e.GetX() - downX) > Width / 4f)
+				SetCurrentItem(current + (e.GetX() < downX ? 1 : -1), true);
+			return true;
+		}
+
 		void DataChanged()
 		{
 			// Pages whose adapter position is now None go; the count may have changed.
