@@ -32,7 +32,7 @@ namespace Android.Host
 				foreach (var d in Walk(c)) yield return d;
 		}
 
-		/// <summary>The visible view with that id name or text, dialogs first. "list[row]/name" looks only in that row
+		/// <summary>The visible view with that id name or text, in the topmost dialog when one is open. "list[row]/name" looks only in that row
 		/// of the list with id name "list".</summary>
 		internal static View Find(string idOrText, Func<View, bool> filter)
 		{
@@ -42,7 +42,8 @@ namespace Android.Host
 				var row = list?.RowAt(int.Parse(m.Groups[2].Value));
 				return row == null || !list.ScreenChildren.Contains(row) ? null : FindIn(row, m.Groups[3].Value, filter);
 			}
-			foreach (var root in Roots()) { var v = FindIn(root, idOrText, filter); if (v != null) return v; }
+			// An open dialog is modal: the person reaches only the topmost one.
+			foreach (var root in Roots().Take(Device.Dialogs.Any(d => !d.Hidden) ? 1 : int.MaxValue)) { var v = FindIn(root, idOrText, filter); if (v != null) return v; }
 			return null;
 		}
 
