@@ -29,6 +29,8 @@ namespace Android.Host
 			System.Globalization.CultureInfo.DefaultThreadCurrentCulture = locale;
 			System.Globalization.CultureInfo.DefaultThreadCurrentUICulture = locale;
 			System.Globalization.CultureInfo.CurrentCulture = locale;
+			// Work left running by an earlier run in this process ends first, so it isn't counted as foreign.
+			if (UiLoop.Context != null) RunUntilIdle();
 			UiLoop.EnsureStarted();
 			UiLoop.Crash = OnCrash;
 			foreignBusy = BusyWorkers();
