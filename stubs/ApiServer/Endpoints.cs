@@ -108,7 +108,6 @@ static class Endpoints
 			Id = c.S.NextId++, FirstName = first, LastName = c.Opt("last_name") ?? "", Email = c.Opt("email"), Phone = phone,
 			FacebookId = string.IsNullOrEmpty(fbId) ? null : fbId, FacebookToken = c.Opt("facebook_token"), PromoCode = promo,
 			Credits = c.S.PromoCodes.FirstOrDefault(p => p.Code.Equals(promo, StringComparison.OrdinalIgnoreCase))?.Credits ?? 0,
-			Friends = c.S.StarterFriends.ToList(), RemovedFriends = c.S.StarterRemovedFriends.ToList(),
 		};
 		c.S.Users.Add(u);
 		return Profile(c, u, NewSession(c, u).Token);

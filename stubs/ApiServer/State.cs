@@ -191,8 +191,6 @@ public sealed class ServerState
 	public List<Post> Posts { get; set; } = new();
 	public List<PromoCode> PromoCodes { get; set; } = new();
 	public double RewardMaxPrice { get; set; } = 5;
-	public List<int> StarterFriends { get; set; } = new();
-	public List<int> StarterRemovedFriends { get; set; } = new();
 
 	[JsonIgnore] public Dictionary<string, Session> Sessions { get; } = new();
 	[JsonIgnore] public Dictionary<string, string> LastCodes { get; } = new();

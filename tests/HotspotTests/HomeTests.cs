@@ -27,8 +27,13 @@ public class HomeTests : IDisposable
 	[Fact]
 	public void HomeListShowsWhatIsNearTheDevice()
 	{
-		var (screen, _) = SignUp("FREEDRINK");
+		// Blake and Casey, of the address book, have reserved the featured event; the app started again knows them as friends.
+		SignUpWithAddressBook("""
+			[{"displayName":"Blake Chen","phones":[{"number":"415-555-0102","type":"Mobile"}]},
+			 {"displayName":"Casey Morgan","phones":[{"number":"415-555-0103","type":"Mobile"}]}]
+			""", "FREEDRINK");
 		var dataDir = Environment.GetEnvironmentVariable("HOTSPOT_DATA_DIR");
+		var screen = Start(dataDir);
 		InOrder(screen, "@hamburger", "@hotspot_logo", "@news_feed", "You have 1 free drink",
 			"#LabelView \"FEATURED EVENTS\"", "\"OPEN BAR TICKET FOR $20 $15\"", "\"FOG CITY HALL\"", "FRIENDS GOING",
 			"#LabelView \"HOTSPOTS & HAPPY HOURS\"", "\"Filter\"", "#WhatsThisButton",

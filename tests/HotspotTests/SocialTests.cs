@@ -76,17 +76,23 @@ public class SocialTests
 	[Fact]
 	public void FriendsPageTogglesAFriendAndTheFirstFriendsCheckInShowsTheTutorialUntilConfirmed()
 	{
-		var (home, phone) = SignUp();
+		// Those of the address book who use the app are the new account's friends.
+		var (home, phone) = SignUpWithAddressBook("""
+			[{"displayName":"Blake Chen","phones":[{"number":"415-555-0102","type":"Mobile"}]},
+			 {"displayName":"Casey Morgan","phones":[{"number":"415-555-0103","type":"Mobile"}]},
+			 {"displayName":"Dana Patel","phones":[{"number":"415-555-0104","type":"Mobile"}]},
+			 {"displayName":"Nora Quinn","phones":[{"number":"415-555-0999","type":"Mobile"}]}]
+			""");
 		Run("tap @hamburger");
 		var page = Run("tap FRIENDS");
 		Assert.Contains("FRIENDS ON HOTSPOT", page);
 		var names = Regex.Matches(page, "\"(FRIENDS|REMOVED FRIENDS|[A-Z][a-z]+ [A-Z][a-z]+)\"").Select(m => m.Groups[1].Value).ToArray();
-		Assert.Equal(new[] { "FRIENDS", "Blake Chen", "Casey Morgan", "Dana Patel", "REMOVED FRIENDS", "Emery Brooks" }, names);
+		Assert.Equal(new[] { "FRIENDS", "Blake Chen", "Casey Morgan", "Dana Patel" }, names);
 		Assert.Contains("\"REMOVE\"", Row(page, "manageFriendsListView", "Casey Morgan").text);
 
 		page = Run("tap manageFriendsListView[" + Row(page, "manageFriendsListView", "Casey Morgan").row + "]/friendToggleButton");
 		names = Regex.Matches(page, "\"(FRIENDS|REMOVED FRIENDS|[A-Z][a-z]+ [A-Z][a-z]+)\"").Select(m => m.Groups[1].Value).ToArray();
-		Assert.Equal(new[] { "FRIENDS", "Blake Chen", "Dana Patel", "REMOVED FRIENDS", "Casey Morgan", "Emery Brooks" }, names);
+		Assert.Equal(new[] { "FRIENDS", "Blake Chen", "Dana Patel", "REMOVED FRIENDS", "Casey Morgan" }, names);
 		Assert.Contains("\"ADD\"", Row(page, "manageFriendsListView", "Casey Morgan").text);
 		Assert.Contains(3, UserOf(phone).RemovedFriends);
 		Assert.Contains("#lstCity", Run("tap Done"));
@@ -113,23 +119,16 @@ public class SocialTests
 	[Fact]
 	public void HomeUploadsTheAddressBookContactsThatHaveAPhone()
 	{
-		var file = Path.Combine(NewDataDir(), "book.json");
-		File.WriteAllText(file, """
+		var (_, phone) = SignUpWithAddressBook("""
 			[{"firstName":"Nora","lastName":"Quinn","phones":[{"number":"(415) 555-0999","type":"Home"},{"number":"+1 415-555-0177","type":"Mobile"}]},
 			 {"displayName":"Omar Diaz","phones":[{"number":"415.555.0188","type":"Work"}]},
 			 {"firstName":"No","lastName":"Phone","phones":[]}]
 			""");
-		Environment.SetEnvironmentVariable("HOTSPOT_CONTACTS_FILE", file);
-		try {
-			// A fresh process starts with an unread address book.
-			typeof(ContactListViewModel).GetProperty("HasInitialized").SetValue(ContactListViewModel.Instance, false);
-			var (_, phone) = SignUp();
-			var id = UserOf(phone).Id;
-			var saved = Server.Read(s => s.Contacts.Where(c => c.UserId == id).Select(c => c.Name + "=" + c.Phone).OrderBy(x => x).ToArray());
-			Assert.Equal(new[] { "Nora Quinn=4155550177", "Omar Diaz=4155550188" }, saved);
-		} finally {
-			Environment.SetEnvironmentVariable("HOTSPOT_CONTACTS_FILE", null);
-		}
+		var id = UserOf(phone).Id;
+		var saved = Server.Read(s => s.Contacts.Where(c => c.UserId == id).Select(c => c.Name + "=" + c.Phone).OrderBy(x => x).ToArray());
+		Assert.Equal(new[] { "Nora Quinn=4155550177", "Omar Diaz=4155550188" }, saved);
+		// None of them uses the app, so the new account has no friends.
+		Assert.Empty(UserOf(phone).Friends);
 	}
 
 	// ---- rules ----

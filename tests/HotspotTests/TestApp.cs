@@ -53,5 +53,20 @@ public static class TestApp
 		return (Run("tap LATER"), phone);
 	}
 
+	/// <summary>Signs up as SignUp does, on a device whose address book is the JSON given.</summary>
+	public static (string screen, string phone) SignUpWithAddressBook(string json, string promo = "")
+	{
+		var file = Path.Combine(NewDataDir(), "book.json");
+		File.WriteAllText(file, json);
+		Environment.SetEnvironmentVariable("HOTSPOT_CONTACTS_FILE", file);
+		try {
+			// A fresh process starts with an unread address book.
+			typeof(ContactListViewModel).GetProperty("HasInitialized").SetValue(ContactListViewModel.Instance, false);
+			return SignUp(promo);
+		} finally {
+			Environment.SetEnvironmentVariable("HOTSPOT_CONTACTS_FILE", null);
+		}
+	}
+
 	public static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
 }
