@@ -170,8 +170,8 @@ namespace HotspotAndroid
         {
             var animated = true;
 
-            // A type change alters the venue list, so the map must be refreshed.
-            if (e.DidTypeChange)
+            // A type change or an applied filter alters the venue list, so the map must be refreshed.
+            if (e.DidTypeChange || e.FilterChanged)
             {
                 // have to wait for the frames to update so that there aren't any errors
                 // querying the frame for data, especially when coming from the map

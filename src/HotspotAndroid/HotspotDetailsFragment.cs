@@ -202,8 +202,8 @@ namespace HotspotAndroid
             // set up deal stuff
             if (viewModel != null)
             {
-                // These subscriptions are also added on each view creation. The null check comes
-                // too late to guard the earlier uses of viewModel.
+                // These subscriptions are removed again in OnDestroyView. The null check comes too
+                // late to guard the earlier uses of viewModel.
                 viewModel.CheckinSucceeded += DealVm_CheckinSucceeded;
                 viewModel.PaymentNeeded += ViewModel_PaymentNeeded;
                 var dealButton = view.FindViewById<Button> (Resource.Id.dealButton);
@@ -211,6 +211,13 @@ namespace HotspotAndroid
             }
 
             return view;
+        }
+
+        public override void OnDestroyView ()
+        {
+            base.OnDestroyView ();
+            viewModel.CheckinSucceeded -= DealVm_CheckinSucceeded;
+            viewModel.PaymentNeeded -= ViewModel_PaymentNeeded;
         }
 
         void ViewModel_PaymentNeeded (object sender, EventArgs e)

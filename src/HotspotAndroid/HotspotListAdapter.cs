@@ -32,7 +32,7 @@ namespace HotspotAndroid
 		{
 			base.NotifyDataSetChanged ();
 			// Listeners are told only after the list itself has been notified.
-			DataSetChanged(this, null);
+			DataSetChanged?.Invoke(this, null);
 		}
 
 		public HotspotCollectionViewModelBase viewModel

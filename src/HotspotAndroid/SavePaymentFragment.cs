@@ -232,7 +232,8 @@ namespace HotspotAndroid
 		[Java.Interop.Export]
 		public void PaymentErrorOccured(string message)
 		{
-			Utilities.ShowError (message, "Error");
+			// Bridge calls arrive off the UI thread, so the dialog is shown on it.
+			Utilities.SharedContext.RunOnUiThread (() => Utilities.ShowError (message, "Error"));
 		}
 	}
 

@@ -190,6 +190,15 @@ public class CheckinTests
 		Assert.StartsWith("AUTH-", Srv(s => s.Beacons.Single(b => b.UserId == UserOf(s, phone).Id).Status.Authorization));
 	}
 
+	[Fact]
+	public void ARefusedCardShowsThePagesMessageAndKeepsThePage()
+	{
+		SignUp();
+		Run("tap @hamburger", "tap PAYMENT", "js HotspotHandler.DocumentReady");
+		InOrder(Run("js HotspotHandler.PaymentErrorOccured Card declined"), "#payment_webview", "[dialog: Error]", "\"Card declined\"");
+		Assert.Contains("#payment_webview", Run("tap OK"));
+	}
+
 	// ---- rules ----
 
 	static void Reload(ItemRedemptionViewModelBase vm)

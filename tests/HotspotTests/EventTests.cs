@@ -67,6 +67,18 @@ public class EventTests
 	}
 
 	[Fact]
+	public void DetailsOpenedTwiceReserveThroughOnePage()
+	{
+		SignUp();
+		Run("tap " + Strip, "back", "tap " + Strip, "tap RESERVE TICKET", "tap GOT IT", "tap 18%", "tap CONFIRM");
+		var screen = Run("js HotspotHandler.DocumentReady", "js HotspotHandler.PaymentInfoReceived nonce-twice");
+		Assert.Contains("Ticket Reserved", screen);
+		Assert.DoesNotContain("#payment_webview", screen);
+		Assert.Contains("SHOW TICKET AT DOOR", Run("tap OK"));
+		Assert.Contains("#lstCity", Run("back"));
+	}
+
+	[Fact]
 	public void CardOnFileReservesStraightAwayTheTicketWaitsAndSwipeAndMatchUploadsAPicture()
 	{
 		var (_, phone) = SignUp();

@@ -59,6 +59,14 @@ public class HomeTests : IDisposable
 	}
 
 	[Fact]
+	public void NoPositionOnAFreshSignUpShowsTheErrorDialog()
+	{
+		Environment.SetEnvironmentVariable("HOTSPOT_POSITION", "none");
+		var (screen, _) = SignUp();
+		InOrder(screen, "#lstCity", "[dialog: Error]", "Error retrieving location, please try again.", "\"Reload\"");
+	}
+
+	[Fact]
 	public void MapShowsTheVenuesAndSearchesAroundItsCentre()
 	{
 		SignUp();
@@ -94,6 +102,9 @@ public class HomeTests : IDisposable
 		Assert.Contains("#LabelView \"HOTSPOTS\"", screen);
 		Assert.Contains("\"BLUE ANCHOR\"", screen);
 		Assert.DoesNotContain("MISSION LANTERN", screen);
+		var map = Run("tap toggleMapButton");
+		Assert.True(map.Contains("\"Blue Anchor Tavern\"") && !map.Contains("Mission Lantern"), map);
+		Run("tap toggleMapButton");
 
 		screen = Run("tap Filter", "tap filterNowSwitch", "tap APPLY");
 		Assert.Contains("#LabelView \"UPCOMING HOTSPOTS\"", screen);
