@@ -14,6 +14,15 @@ public static class TestApp
 	public static readonly ApiServer Server = StartServer();
 	static int runs;
 
+	// Seed venue 102 opens two hours after the server starts; a local hour near midday keeps that window within today.
+	[System.Runtime.CompilerServices.ModuleInitializer]
+	internal static void SetLocalTimeNearMidday()
+	{
+		var hours = 12 - DateTime.UtcNow.Hour;
+		Environment.SetEnvironmentVariable("TZ", "Etc/GMT" + (hours > 0 ? "-" : "+") + Math.Abs(hours));
+		TimeZoneInfo.ClearCachedData();
+	}
+
 	static ApiServer StartServer()
 	{
 		Environment.SetEnvironmentVariable("HOTSPOT_API_URL", null);
