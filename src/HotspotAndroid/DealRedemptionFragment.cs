@@ -65,21 +65,22 @@ namespace HotspotAndroid
 			blurbView = new InfoBlurbView ( view.FindViewById<LinearLayout> (Resource.Id.blurbContainer), viewModel.GetInfoBlurb ());
 			var cardView = view.FindViewById (Resource.Id.listItemLayout);
 			ViewHelpers.SetCardViewData (cardView, viewModel.GetListItemView());
-            // Subscribes to a shared singleton and is never removed, so each OnCreateView adds
-            // another handler that keeps this fragment and its card view reachable.
-            FavoriteFeedViewModel.Instance.FollowStateChanged += delegate(object sender, FavoriteFeedViewModel.FollowStateChangedEventArgs e) {
+            // These subscriptions last as long as this view; OnDestroyView removes them again.
+            followStateChanged = delegate(object sender, FavoriteFeedViewModel.FollowStateChangedEventArgs e) {
                 ViewHelpers.SetCardViewData(cardView, viewModel.GetListItemView(), true);
             };
+            FavoriteFeedViewModel.Instance.FollowStateChanged += followStateChanged;
 			UpdateView (view);
 
 
-			// Status changes call UpdateView(View), which needs the view to exist; events raised
-			// before OnCreateView returns or after the view is destroyed would hit a null view.
+			// Status changes call UpdateView(View), which needs the view to exist, so they are
+			// subscribed only after it is built.
 			viewModel.StatusChanged += ViewModel_LoadingStateChanged;
 
-			viewModel.ShowPaymentAuthorization += delegate(object sender, BeaconJsonModel e) {
+			showPaymentAuthorization = delegate(object sender, BeaconJsonModel e) {
 				ShowPaymentInfO(e);
 			};
+			viewModel.ShowPaymentAuthorization += showPaymentAuthorization;
 
 			// Posted so the click wiring and the first reload run after the view is attached and
 			// laid out, not during inflation.
@@ -100,6 +101,17 @@ namespace HotspotAndroid
                 StartActivity(call_intent);
             };
             return view;
+		}
+
+		EventHandler<FavoriteFeedViewModel.FollowStateChangedEventArgs> followStateChanged;
+		EventHandler<BeaconJsonModel> showPaymentAuthorization;
+
+		public override void OnDestroyView ()
+		{
+			base.OnDestroyView ();
+			FavoriteFeedViewModel.Instance.FollowStateChanged -= followStateChanged;
+			viewModel.StatusChanged -= ViewModel_LoadingStateChanged;
+			viewModel.ShowPaymentAuthorization -= showPaymentAuthorization;
 		}
 
 		/// <summary>

@@ -36,10 +36,11 @@ namespace HotspotAndroid
 
 			refresher.Refresh += (s, e) => viewModel.ReloadData ();
 				
-			// Keeps the spinner in step with the view model's loading state.
-			viewModel.LoadingStateChanged += (object sender, EventArgs e) => {
+			// Keeps the spinner in step with the view model's loading state while this view lives.
+			loadingStateChanged = (object sender, EventArgs e) => {
 				refresher.Refreshing = viewModel.IsLoading;
 			};
+			viewModel.LoadingStateChanged += loadingStateChanged;
 
 			var listView = view.FindViewById<ListView>(Resource.Id.ListView);
 			// The divider is removed. Rows are separated by the background drawable instead.
@@ -48,13 +49,24 @@ namespace HotspotAndroid
 			listView.SetBackgroundResource(Resource.Drawable.Separator);
 			listView.VerticalScrollBarEnabled = false;
 
-			var adapter = new FavoriteFeedListAdapter(viewModel);
+			adapter = new FavoriteFeedListAdapter(viewModel);
 			listView.Adapter = adapter;
 
 			// Reported every time the view is created.
 			viewModel.ReportFeedOpened ();
 
 			return view;
+		}
+
+		EventHandler loadingStateChanged;
+		FavoriteFeedListAdapter adapter;
+
+		public override void OnDestroyView ()
+		{
+			base.OnDestroyView ();
+			viewModel.LoadingStateChanged -= loadingStateChanged;
+			// The adapter leaves the view model's loading event when disposed.
+			adapter.Dispose ();
 		}
 
 		public static string TagName

@@ -38,6 +38,12 @@ namespace HotspotAndroid
 			NotifyDataSetChanged ();
 		}
 
+		protected override void Dispose (bool disposing)
+		{
+			viewModel.LoadingStateChanged -= ViewModel_LoadingStateChanged;
+			base.Dispose (disposing);
+		}
+
 		public override Java.Lang.Object GetItem (int position)
 		{
 			return null;
@@ -80,10 +86,10 @@ namespace HotspotAndroid
 				Drawable pressed = unpressed.GetConstantState ().NewDrawable ().Mutate ();
 				pressed.SetColorFilter (new Android.Graphics.Color (240, 240, 240), PorterDuff.Mode.SrcAtop);
 
-				stateList.AddState (new[] { Android.Resource.Attribute.StatePressed }, unpressed);
+				stateList.AddState (new[] { Android.Resource.Attribute.StatePressed }, pressed);
 				// An empty state set matches every state and StateListDrawable uses the first
 				// match, so this entry must stay last.
-				stateList.AddState (new int[] {  }, pressed);
+				stateList.AddState (new int[] {  }, unpressed);
 
 				xButton.SetImageDrawable (stateList);
 

@@ -62,6 +62,9 @@ namespace HotspotAndroid
 			};
 			navView.RightButtonClicked += (sender, e) => {
 				CurrentFragment.RightNavigationButtonClicked();
+				// Done closes the page, as BackArrow and Cancel do on the left.
+				if (e == NavigationButton.ButtonEnum.Done)
+					OnNavigationRequested (this, new NavigationRequestEventArgs() { NavType = NavigationRequestEventArgs.NavigationType.Back });
 			};
 		}
 

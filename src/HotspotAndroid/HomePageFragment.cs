@@ -146,8 +146,8 @@ namespace HotspotAndroid
 
             mPager.SetPageTransformer(true, new FlipPagerAdapter(mPager));
 
-            // These handlers are added every time the view is created, so a recreated view
-            // subscribes again.
+            // These handlers are added every time the view is created and removed in
+            // OnDestroyView.
             viewModel.LoadingStateChanged += ViewModel_LoadingStateChanged;
             viewModel.CurrentViewChanged += ViewModel_CurrentViewChanged;
 
@@ -158,6 +158,13 @@ namespace HotspotAndroid
 
 
             return view;
+        }
+
+        public override void OnDestroyView ()
+        {
+            base.OnDestroyView ();
+            viewModel.LoadingStateChanged -= ViewModel_LoadingStateChanged;
+            viewModel.CurrentViewChanged -= ViewModel_CurrentViewChanged;
         }
 
         void EditFilterClicked (object sender, System.EventArgs e)

@@ -152,13 +152,12 @@ namespace HotspotAndroid
             imageSwipeContainer.SetBackgroundColor (Constants.ExtraLightGray.AndroidColor);
             imageSwipeContainer.SetShowBottomOpacity (true);
 
-            // This subscribes to the singleton on every OnCreateView and never unsubscribes. It
-            // keeps this fragment and the old cardView alive, and repeated view creation piles up
-            // handlers.
-            FavoriteFeedViewModel.Instance.FollowStateChanged += (sender, e) => 
+            // Subscribed for this view only; OnDestroyView removes it again.
+            followStateChanged = (sender, e) => 
             {
                 cardView.SetCardViewData(viewModel.GetListItemView(), true);
             };
+            FavoriteFeedViewModel.Instance.FollowStateChanged += followStateChanged;
 
             // set up all info blurbs
             var blurbContainer = view.FindViewById<LinearLayout>(Resource.Id.detailsBlurbsLayout);
@@ -174,6 +173,7 @@ namespace HotspotAndroid
                 InfoBlurbPresModel.InfoType.Directions
             };
             var totalBlurbs = 0;
+            var shownBlurbs = categories.Count (detailsViewModel.InfoBlurbs.ContainsKey);
             foreach(var type in categories)
             {
                 if (!detailsViewModel.InfoBlurbs.ContainsKey (type))
@@ -181,7 +181,7 @@ namespace HotspotAndroid
                 totalBlurbs++;
                 AddBlurb(inflater, detailsViewModel.InfoBlurbs[type], blurbContainer);
                 // add a divider / separtor in-between all the blurbs
-                if (totalBlurbs != detailsViewModel.InfoBlurbs.Count)
+                if (totalBlurbs != shownBlurbs)
                 {
                     var divider = inflater.Inflate(Resource.Layout.faq_divider, null);
                     blurbContainer.AddView(divider, new ViewGroup.LayoutParams(
@@ -213,11 +213,14 @@ namespace HotspotAndroid
             return view;
         }
 
+        EventHandler<FavoriteFeedViewModel.FollowStateChangedEventArgs> followStateChanged;
+
         public override void OnDestroyView ()
         {
             base.OnDestroyView ();
             viewModel.CheckinSucceeded -= DealVm_CheckinSucceeded;
             viewModel.PaymentNeeded -= ViewModel_PaymentNeeded;
+            FavoriteFeedViewModel.Instance.FollowStateChanged -= followStateChanged;
         }
 
         void ViewModel_PaymentNeeded (object sender, EventArgs e)

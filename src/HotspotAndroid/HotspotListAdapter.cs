@@ -43,9 +43,15 @@ namespace HotspotAndroid
 
 		public void SetItems(HotspotCollectionViewModelBase viewModel)
 		{
+			this.viewModel.DataReloadRequested -= ViewModel_DataReloadRequested;
 			this.viewModel = viewModel;
 			// Reload requests from the new view model rebind the list.
-			this.viewModel.DataReloadRequested += (sender, e) => NotifyDataSetChanged ();
+			this.viewModel.DataReloadRequested += ViewModel_DataReloadRequested;
+			NotifyDataSetChanged ();
+		}
+
+		void ViewModel_DataReloadRequested (object sender, EventArgs e)
+		{
 			NotifyDataSetChanged ();
 		}
 

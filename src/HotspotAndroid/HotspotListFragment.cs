@@ -97,11 +97,21 @@ namespace HotspotAndroid
             };
             UpdateFreeDrinkMessage (view);
 
-            Adapter.DataSetChanged += (sender, e) => {
+            // The adapter outlives this view, so OnDestroyView removes the handler again.
+            dataSetChanged = (sender, e) => {
                 UpdateFreeDrinkMessage(view);
             };
+            Adapter.DataSetChanged += dataSetChanged;
 
             return view;
+        }
+
+        EventHandler dataSetChanged;
+
+        public override void OnDestroyView ()
+        {
+            base.OnDestroyView ();
+            Adapter.DataSetChanged -= dataSetChanged;
         }
 
         private void UpdateFreeDrinkMessage(View v)

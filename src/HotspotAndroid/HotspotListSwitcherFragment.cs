@@ -94,13 +94,21 @@ namespace HotspotAndroid
             mPager.SetPageTransformer (true, new ZoomOutPageTransformer());
             mPager.SetCurrentItem (0, false);
 
-            // These view-model subscriptions are added per view creation and never removed.
+            // These view-model subscriptions are added per view creation and removed in
+            // OnDestroyView.
             viewModel.LoadingStateChanged += ViewModel_LoadingStateChanged;
             viewModel.CurrentViewChanged += ViewModel_CurrentViewChanged;
             dealsFragment.RefreshRequested += RefreshRequested;
             happyHourFragment.RefreshRequested += RefreshRequested;
 
             return view;
+        }
+
+        public override void OnDestroyView ()
+        {
+            base.OnDestroyView ();
+            viewModel.LoadingStateChanged -= ViewModel_LoadingStateChanged;
+            viewModel.CurrentViewChanged -= ViewModel_CurrentViewChanged;
         }
 
         void ViewModel_Deals_FilterChangeClicked (object sender, EventArgs e)

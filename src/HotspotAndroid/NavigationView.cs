@@ -161,7 +161,7 @@ namespace HotspotAndroid
 			doneView.SetColors (Constants.LightGray.AndroidColor, Constants.ExtraLightGray.AndroidColor);
 			doneView.SetTypeface (null, Android.Graphics.TypefaceStyle.Normal);
 			doneView.Click += (sender, e) => {
-				LeftButtonClicked (this, NavigationButton.ButtonEnum.Cancel);
+				RightButtonClicked (this, NavigationButton.ButtonEnum.Done);
 			};
 			AddViewInLayout (false, doneView, 5);	
 			rightButtonIndexes[NavigationButton.ButtonEnum.Done] = 5;
@@ -232,7 +232,7 @@ namespace HotspotAndroid
 		{
 			RelativeLayout layout = new RelativeLayout (this.activity);
 			RelativeLayout.LayoutParams layoutParams = new RelativeLayout.LayoutParams (ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.MatchParent);
-			layoutParams.AddRule (isLeft ? LayoutRules.AlignLeft : LayoutRules.AlignParentRight);
+			layoutParams.AddRule (isLeft ? LayoutRules.AlignParentLeft : LayoutRules.AlignParentRight);
 
 			layout.AddView (v, layoutParams);
 			ViewAnimator container = isLeft ? leftAnimator : rightAnimator;

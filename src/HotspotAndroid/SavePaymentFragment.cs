@@ -164,6 +164,11 @@ namespace HotspotAndroid
 				return response;
 			})
 			.ContinueWith(t => {
+				if (t.IsFaulted || !t.Result.Success) {
+					AndroidHUD.AndHUD.Shared.Dismiss();
+					Utilities.ShowError("Something went wrong. Please try again soon.", "Error");
+					return;
+				}
 
 				var model = new PaymentModel{ Token = t.Result.Result.client_token};
 				AddPaymentInfo addPaymentTemplate = new AddPaymentInfo{ Model = model};

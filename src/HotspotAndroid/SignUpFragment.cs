@@ -53,8 +53,7 @@ namespace HotspotAndroid
 		{
 			var view = inflater.Inflate (Resource.Layout.fragment_signup2, container, false);
             view.ApplyFontRecursively();
-			// Subscribed on every OnCreateView and never removed, so recreating the view stacks
-			// duplicate handlers on the shared view model.
+			// Subscribed for this view only; OnDestroyView removes them again.
 			viewModel.StateChanged += ViewModel_StateChanged;
 			viewModel.VerificationFinished += ViewModel_VerificationFinished;
 
@@ -113,6 +112,13 @@ namespace HotspotAndroid
 			return view;
 		}
 
+
+		public override void OnDestroyView ()
+		{
+			base.OnDestroyView ();
+			viewModel.StateChanged -= ViewModel_StateChanged;
+			viewModel.VerificationFinished -= ViewModel_VerificationFinished;
+		}
 
 		public event EventHandler VerificationFinished;
 		void ViewModel_VerificationFinished (object sender, EventArgs e)

@@ -585,10 +585,9 @@ namespace HotspotAndroid
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            if (IsThereAnAppToTakePictures())
-            {
-                CreateDirectoryForPictures();
-            }
+            // The folder holds the camera's photo, a copied gallery pick and the cropped file, so
+            // it is made whether or not a camera app exists.
+            CreateDirectoryForPictures();
 
             var view = inflater.Inflate(Resource.Layout.fragment_swipe_and_match, container, false) as LinearLayout;
             webView = view.FindViewById<Android.Webkit.WebView>(Resource.Id.swipe_and_match_web_view);
@@ -666,8 +665,7 @@ namespace HotspotAndroid
                 // For a gallery pick, the chosen content is copied into _file, so the crop step
                 // below always reads from _file.
                 var selectedImageUri = data.Data;
-                var inputStream = Activity.ContentResolver.OpenInputStream(selectedImageUri);
-
+                using (var inputStream = Activity.ContentResolver.OpenInputStream(selectedImageUri))
                 using (FileStream outputStream = System.IO.File.Create(_file.AbsolutePath))
                 {
                     inputStream.CopyTo(outputStream);
@@ -696,8 +694,13 @@ namespace HotspotAndroid
                 // Result blocks this background thread until the upload completes.
                 return result.Result.image_url;
             }).ContinueWith((t) => {
-                Activity.RunOnUiThread(() => {
+                // The shared context stays set even if this fragment was detached meanwhile.
+                Utilities.SharedContext.RunOnUiThread(() => {
                     Utilities.HideSpinner();
+                    if (t.IsFaulted) {
+                        Utilities.ShowError("Something went wrong. Please try again soon.", "Error");
+                        return;
+                    }
                     // The image URL is serialized to JSON, so it reaches the page as a quoted and
                     // escaped string argument.
                     RunJs("_hotspotHandler.sendMessage(" + JsonConvert.SerializeObject(t.Result) + ");");
@@ -707,8 +710,6 @@ namespace HotspotAndroid
 
         private void CreateDirectoryForPictures()
         {
-            // _dir is set only when a camera app exists, yet ShowSelectPicture uses it
-            // unconditionally.
             _dir = new Java.IO.File(Android.OS.Environment.GetExternalStoragePublicDirectory (Android.OS.Environment.DirectoryPictures), "Hotspot");
             if (!_dir.Exists())
             {

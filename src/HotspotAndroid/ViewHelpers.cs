@@ -49,11 +49,11 @@ namespace HotspotAndroid
 					timesText.Text = viewData.TimeDescription;
 			}
 
-			if (viewData.HasBackgroundUrl && !simple)
+			if (!simple)
 			{
 				var imgView = view.FindViewById<ImageView> (Resource.Id.CardBackgroundImage);
-				// Light gray shows until the image loads; without a URL the image view keeps
-				// whatever it last showed, which matters when card views are recycled.
+				// Light gray shows until the image loads, and stays without a URL, so a recycled
+				// card view drops the image it showed before.
 				UrlImageViewHelper.SetUrlDrawable (imgView, viewData.BackgroundUrl, new ColorDrawable (Android.Graphics.Color.LightGray));
 			}
 

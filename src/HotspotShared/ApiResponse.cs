@@ -65,9 +65,13 @@ namespace HotspotShared
 
             string errorMsg = null;
             if (resp.StatusCode != HttpStatusCode.OK) {
-                // This deserialization is not wrapped in a try, so a non-OK response whose body is
-                // not JSON throws here.
-                var err = JsonConvert.DeserializeObject<ErrorMessageJsonModel> (resp.Content);
+                // A body that is not JSON, or none, gives the generic message below.
+                ErrorMessageJsonModel err = null;
+                try {
+                    err = JsonConvert.DeserializeObject<ErrorMessageJsonModel> (resp.Content);
+                } catch (Exception e) {
+                    Console.WriteLine ("Error parsing error json. " + e);
+                }
                 if (err == null || String.IsNullOrEmpty(err.message)) {
                     errorMsg = "Unknown Error occured. Status code (" + (int)resp.StatusCode + ")";
                 } else {

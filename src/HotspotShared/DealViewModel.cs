@@ -182,10 +182,9 @@ namespace HotspotShared
 				return response;
 			}).ContinueWith(t => {
 				Utilities.HideSpinner();
-				// If the task faulted, t.Result rethrows inside this continuation instead of
-				// showing the error.
+				// Result is only read when the task did not fault, since reading it would rethrow.
 				if (t.IsFaulted || !t.Result.Success) {
-					Utilities.ShowError (t.Result.ErrorMessage, "Error");
+					Utilities.ShowError (t.IsFaulted ? "Something went wrong. Please try again soon." : t.Result.ErrorMessage, "Error");
 				}
 			}, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
 		}

@@ -82,8 +82,8 @@ namespace HotspotShared {
 		public override DealRedemptionStatusPresModel GetStatusView ()
 		{
 
-            // Built before the switch, so a null title or place throws even for the Loading case.
-            var DealNameAndPlace = eventJsonModel.title.ToUpper() + " @ " + eventJsonModel.place.name.ToUpper();
+            // Built only once the event JSON is loaded; while it is null the status is Loading.
+            var DealNameAndPlace = eventJsonModel == null ? null : eventJsonModel.title.ToUpper() + " @ " + eventJsonModel.place.name.ToUpper();
 
 			DealRedemptionStatusPresModel statusView = null;
 

@@ -106,6 +106,8 @@ namespace HotspotShared
 
 		private void ReportOpening ()
 		{
+			// Cleared on the caller's thread, so a report deferred meanwhile is not cleared by the task.
+			reportOpenedPending = false;
 			Task.Run (() => {
 				HotspotApi.Instance.Feed_ReportOpening ();
 				// The first entry is taken as the newest, so the server must return the feed
@@ -114,7 +116,6 @@ namespace HotspotShared
 				if (newestEntry != null) {
 					Settings.LastFeedReadTimeStamp = newestEntry.date_created;
 				}
-				reportOpenedPending = false;
 			});
 		}
 
@@ -159,6 +160,10 @@ namespace HotspotShared
 				// Reloads the feed whether or not the toggle succeeded.
 				Utilities.HideSpinner ();
 				this.ReloadData ();
+				if (t.IsFaulted || !t.Result.Success) {
+					Utilities.ShowError (t.IsFaulted ? "Something went wrong. Please try again soon." : t.Result.ErrorMessage, "Error");
+					return;
+				}
 
 				// Update the user!
 				FollowStateChanged.Invoke (this, new FollowStateChangedEventArgs {

@@ -218,7 +218,8 @@ namespace HotspotShared
 					}
 					throw new Exception("Error loading items, please try again.");
 				}
-			}).ContinueWith (t => {
+				// The results are stored on the UI thread, which reads the lists.
+			}, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext ()).ContinueWith (t => {
 				// The last step runs on the UI context so that both the dialog and the IsLoading
 				// update run on the UI thread.
 				if (t.IsFaulted) {

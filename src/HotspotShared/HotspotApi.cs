@@ -83,12 +83,12 @@ namespace HotspotShared
 		public string Token { get; private set; }
 		
 		/// <summary>
-		/// Adds a header each time it is called and never removes the old one, so calling it twice
-		/// leaves two Authorization headers; ResetClient is the only way shown to clear them.
+		/// Replaces the Authorization header, so later requests carry this token alone.
 		/// </summary>
 		public void SetToken(string token)
 		{
 			Token = token;
+			client.RemoveDefaultParameter("Authorization");
 			client.AddDefaultHeader("Authorization", "Token " + Token);
 		}
 		

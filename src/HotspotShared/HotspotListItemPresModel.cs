@@ -71,8 +71,7 @@ namespace HotspotShared {
 		public static string FormatDateAndDay (DateTime startTime, DateTime endTime) 
 		{
 			string day = string.Empty;
-			// Compares only the day of year, so the same date in another year also reads as TODAY.
-			if (startTime.DayOfYear == DateTime.Now.DayOfYear) {
+			if (startTime.Date == DateTime.Now.Date) {
 				day = "TODAY";
 			} else if ((startTime - DateTime.Now).Days >= 7) {
 				day = startTime.ToString ("MMM d").ToUpper();
@@ -90,8 +89,8 @@ namespace HotspotShared {
 
 		public static string FormatDate (DateTime time) 
 		{
-			// Any time in the midnight hour, such as 0:30, prints as "midnight".
-			if (time.Hour == 0) {
+			// Only 0:00 itself prints as "midnight"; 0:30 prints as 12:30AM.
+			if (time.Hour == 0 && time.Minute == 0) {
 				return "midnight";
 			}
 			return time.ToString ("h:mmtt");

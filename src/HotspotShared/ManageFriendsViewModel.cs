@@ -155,9 +155,12 @@ namespace HotspotShared
 				// Refetches the whole list after the toggle so both sections reflect the server.
 				return HotspotApi.Instance.Friends_ManageList ();
 			}).ContinueWith ((t) => {
-				// On failure the loading flag set above stays true, since only Init clears it.
-				if (!t.IsFaulted) {
+				// On failure the loading flag is cleared here, since only Init clears it otherwise.
+				if (!t.IsFaulted && t.Result.Success) {
 					ManageFriendsViewModel.Instance.Init (t.Result.Result);
+				} else {
+					IsLoading = false;
+					Utilities.ShowError ("Something went wrong. Please try again soon.", "Error");
 				}
 				Utilities.HideSpinner ();
 			}, TaskScheduler.FromCurrentSynchronizationContext ());

@@ -241,7 +241,11 @@ namespace HotspotShared
 			}
 			list.Sort((c1, c2) => c1.Name.CompareTo(c2.Name));
 
-			categoryDictionary [category] = list;
+			// Runs on a background task: a copy is filled and swapped in, so a reader on the UI
+			// thread never sees the dictionary while it is written.
+			var dictionary = new Dictionary<Category, List<ContactViewModel>>(categoryDictionary);
+			dictionary [category] = list;
+			categoryDictionary = dictionary;
 		}
 
 		void SetupGroups()

@@ -64,9 +64,9 @@ namespace HotspotShared
 			double dist =
 				Math.Sin (radLat1) * Math.Sin (radLat2) + Math.Cos (radLat1) * Math.Cos (radLat2) * Math.Cos (pheta);
 
-			// Rounding can push dist slightly outside [-1, 1] for identical points, making Acos
-			// return NaN.
-			dist = Math.Acos (dist);
+			// Rounding can push dist slightly outside [-1, 1] for identical points; it is clamped
+			// so that Acos does not return NaN.
+			dist = Math.Acos (Math.Max (-1.0, Math.Min (1.0, dist)));
 			dist = dist * 180.0 / Math.PI;
 			dist = dist * 60 * 1.1515;
 

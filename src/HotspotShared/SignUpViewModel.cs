@@ -146,8 +146,13 @@ namespace HotspotShared
                         }
 
                         string firstName, lastName;
-                        // Uses fbUserInfo, which StartWithFacebook fills asynchronously. It is
-                        // null until that call completes.
+                        // Uses fbUserInfo, which StartWithFacebook fills asynchronously. It stays
+                        // null if that call failed.
+                        if (fbUserInfo == null)
+                        {
+                            Utilities.ShowError("Unknown error occured.", "Error");
+                            return;
+                        }
                         SplitNames(fbUserInfo.name, out firstName, out lastName);
                         // Facebook may not return an email. If it is missing, null is sent instead
                         // of an empty string.
@@ -237,6 +242,10 @@ namespace HotspotShared
                 return FacebookHelper.Instance.GetFacebookInfo();
             }).ContinueWith ((t) => {
                 Utilities.HideSpinner();
+                if (t.IsFaulted) {
+                    Utilities.ShowError("Unknown error occured.", "Error");
+                    return;
+                }
 
                 // result of the GetFacebookInfo function ^^^^^^^^^^^^^^
                 fbUserInfo = t.Result;

@@ -234,8 +234,8 @@ namespace HotspotShared {
         }
 
         /// <summary>
-        /// Each step returns a UI action; the action runs only if the task did not fault, so an
-        /// exception here shows nothing.
+        /// Each step returns a UI action; the action runs only if the task did not fault, and an
+        /// exception shows a generic error.
         /// </summary>
         public void CheckinForDeal() {
 
@@ -247,6 +247,8 @@ namespace HotspotShared {
                 Utilities.HideSpinner();
                 if(!t.IsFaulted) {
                     t.Result();
+                } else {
+                    Utilities.ShowError("Something went wrong. Please try again soon.", "Error");
                 }
             }, TaskScheduler.FromCurrentSynchronizationContext());
 
@@ -262,6 +264,8 @@ namespace HotspotShared {
                 Utilities.HideSpinner();
                 if(!t.IsFaulted) {
                     t.Result();
+                } else {
+                    Utilities.ShowError("Something went wrong. Please try again soon.", "Error");
                 }
             }, TaskScheduler.FromCurrentSynchronizationContext());
         }

@@ -55,9 +55,10 @@ public sealed class ApiServer
 	{
 		var req = ctx.Request;
 		var path = ((string)req.RouteValues["path"] ?? "").Trim('/');
-		// RestSharp joins repeated default headers with commas ("Token a,Token b"); the last one wins.
-		var token = req.Headers.Authorization.ToString().Split(',').Select(t => t.Trim())
-			.Where(t => t.StartsWith("Token ")).Select(t => t[6..].Trim()).LastOrDefault();
+		// One "Token <key>" header; a repeated one (RestSharp joins them: "Token a,Token b") is no valid token.
+		var tokens = req.Headers.Authorization.ToString().Split(',').Select(t => t.Trim())
+			.Where(t => t.StartsWith("Token ")).Select(t => t[6..].Trim()).ToList();
+		var token = tokens.Count == 1 ? tokens[0] : null;
 		var call = new Call { S = state, BaseUrl = BaseUrl, Token = token };
 		int status = 200;
 		object body;

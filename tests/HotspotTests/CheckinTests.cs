@@ -53,6 +53,7 @@ public class CheckinTests
 	public void VenueDetailsShowTheVenueAndAreTracked()
 	{
 		var (home, phone) = SignUp();
+		int follows = Handlers(FavoriteFeedViewModel.Instance, "FollowStateChanged");
 		var views = Srv(s => s.Views.GetValueOrDefault("HT:101"));
 		var screen = Run("item lstCity " + Row(home, "BLUE ANCHOR"));
 		InOrder(screen, "@back_arrow", "ViewPager \"page 1/3\"", "\"BLUE ANCHOR\"", "#detailsHeaderCard", "\"TAVERN\"",
@@ -75,6 +76,8 @@ public class CheckinTests
 		home = Run("tap @back_arrow");
 		Assert.Contains("#lstCity", home);
 		Assert.DoesNotContain("#detailsBlurbsLayout", home);
+		// The closed page no longer follows the follow state of places.
+		Assert.Equal(follows, Handlers(FavoriteFeedViewModel.Instance, "FollowStateChanged"));
 
 		// A venue with only a happy hour: its blurb between the venue and the directions, and no check-in.
 		screen = Run("item lstCity " + Row(home, "MISSION LANTERN"));
@@ -95,6 +98,11 @@ public class CheckinTests
 
 		screen = Run("tap lstCity[" + row + "]/CardFollowButton");
 		Assert.DoesNotContain("FOLLOWING", screen);
+		Assert.DoesNotContain(101, Srv(s => UserOf(s, phone).Follows.ToList()));
+
+		// Without the server the follow fails and says so.
+		InOrder(Offline("tap lstCity[" + row + "]/CardFollowButton"), "[dialog: Error]", "Unknown Error occured. Status code (0)");
+		Run("tap OK");
 		Assert.DoesNotContain(101, Srv(s => UserOf(s, phone).Follows.ToList()));
 	}
 
@@ -130,8 +138,16 @@ public class CheckinTests
 		Run("tap HELP?");
 		Assert.DoesNotContain("NEED HELP?", Run("tap Cancel"));
 
-		// A second deal at the same venue the same day.
+		// A second deal at the same venue the same day. The voucher's reload that ends after its page
+		// closed changes nothing, and the closed pages follow nothing.
+		int follows = Handlers(FavoriteFeedViewModel.Instance, "FollowStateChanged");
+		var voucher = ((DealRedemptionFragment)Utilities.SharedContext.FragmentManager.FindFragmentByTag(DealRedemptionFragment.TagName)).viewModel;
 		Run("back", "tap @back_arrow");
+		Reload(voucher);
+		var closed = Run("screen");
+		Assert.Contains("#lstCity", closed);
+		Assert.DoesNotContain("[dialog", closed);
+		Assert.Equal(follows - 2, Handlers(FavoriteFeedViewModel.Instance, "FollowStateChanged"));
 		home = Run("screen");
 		Run("item lstCity " + Row(home, "BLUE ANCHOR"));
 		InOrder(Run("tap CHECK IN AND GET VOUCHER"), "[dialog: Limit Reached]", "only redeem one Hotspot drink special per venue per day");

@@ -99,7 +99,10 @@ public class EventTests
 		Assert.DoesNotContain("Add Payment", screen);
 		Assert.Equal(3, Assert.Single(TicketsOf(phone)).Tip, 2);
 
-		Assert.Contains("JAZZ NIGHT @", Run("tap OK"));
+		// The ticket opens with its Swipe & Match tab, on a device without a camera app.
+		Environment.SetEnvironmentVariable("HOTSPOT_CAMERA_APP", "none");
+		try { Assert.Contains("JAZZ NIGHT @", Run("tap OK")); }
+		finally { Environment.SetEnvironmentVariable("HOTSPOT_CAMERA_APP", null); }
 		Run("tap voucherView");
 		Assert.Contains("Ticket Unavailable", Run("tap CONFIRM"));
 		Assert.Equal("U", TicketsOf(phone)[0].Status);
@@ -114,6 +117,13 @@ public class EventTests
 		var picture = Path.Combine(NewDataDir(), "me.png");
 		var bytes = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAQAAAADCAIAAAA7ljmRAAAAEElEQVR4nGP4z8AARww4OQD1MQv1NXv7ggAAAABJRU5ErkJggg==");
 		File.WriteAllBytes(picture, bytes);
+		// An upload that fails says so, and the page stays.
+		screen = Offline("pick " + picture);
+		Assert.Contains("[dialog: Error]", screen);
+		Assert.Contains("Something went wrong. Please try again soon.", screen);
+		Assert.Contains("swipe_and_match_web_view", Run("tap OK"));
+		Assert.Null(UserOf(phone).AvatarUrl);
+		Run("js _hotspotBridge.SendMessage {\"msg\":\"changePicture\"}");
 		screen = Run("pick " + picture);
 		var url = UserOf(phone).AvatarUrl;
 		Assert.NotNull(url);

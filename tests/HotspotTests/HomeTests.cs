@@ -313,10 +313,34 @@ public class HomeTests : IDisposable
 	[InlineData(0, 0, 1, 0, 'N', 60.00)]
 	[InlineData(0, 0, 1, 0, 'X', 69.09)]
 	[InlineData(37.7749, -122.4194, 37.8044, -122.2712, 'M', 8.34)]
+	[InlineData(37.7614, -122.4194, 37.7614, -122.4194, 'M', 0)]
 	public void DistanceToIsAlongTheSphere(double lat1, double lng1, double lat2, double lng2, char unit, double expected)
 	{
 		var d = PlaceViewModel.DistanceTo(new Position { Latitude = lat1, Longitude = lng1 }, new Position { Latitude = lat2, Longitude = lng2 }, unit);
 		Assert.Equal(expected, d, 2);
+	}
+
+	[Fact]
+	public void ACardBoundAgainToAVenueWithoutAPictureDropsTheEarlierPicture()
+	{
+		Start();
+		var picture = Path.Combine(NewDataDir(), "bar.png");
+		File.WriteAllBytes(picture, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAQAAAADCAIAAAA7ljmRAAAAEElEQVR4nGP4z8AARww4OQD1MQv1NXv7ggAAAABJRU5ErkJggg=="));
+		var withPicture = new VenueViewModel(Venue(1, "Blue Anchor Tavern", Deal(0, Day)), SanFrancisco).GetListItemView();
+		withPicture.BackgroundUrl = new Uri(picture).AbsoluteUri;
+		Android.Views.View card = null;
+		Android.Widget.ImageView Image() => card.FindViewById<Android.Widget.ImageView>(HotspotAndroid.Resource.Id.CardBackgroundImage);
+		Android.Host.AndroidDevice.RunOnUiThread(() => {
+			card = Utilities.SharedContext.LayoutInflater.Inflate(HotspotAndroid.Resource.Layout.TwoColumnListItem, null);
+			HotspotAndroid.ViewHelpers.SetCardViewData(card, withPicture);
+		});
+		Run("wait 300");
+		Assert.IsType<Android.Graphics.Drawables.BitmapDrawable>(Image().Drawable);
+
+		Android.Host.AndroidDevice.RunOnUiThread(() =>
+			HotspotAndroid.ViewHelpers.SetCardViewData(card, new VenueViewModel(Venue(2, "Mission Lantern Lounge"), SanFrancisco).GetListItemView()));
+		Run("wait 300");
+		Assert.IsNotType<Android.Graphics.Drawables.BitmapDrawable>(Image().Drawable);
 	}
 
 	[Fact]
@@ -325,7 +349,7 @@ public class HomeTests : IDisposable
 		DateTime T(double hour) => Utilities.ConvertSecondsToTime(hour * H);
 		Assert.Equal("2 mi", HotspotListItemPresModel.FormatDistance(2.0));
 		Assert.Equal("0.2 mi", HotspotListItemPresModel.FormatDistance(0.1949));
-		Assert.Equal("midnight", HotspotListItemPresModel.FormatDate(T(0.5)));
+		Assert.Equal("12:30AM", HotspotListItemPresModel.FormatDate(T(0.5)));
 		Assert.Equal("9:05PM", HotspotListItemPresModel.FormatDate(T(21 + 5 / 60.0)));
 		Assert.Equal("ENDS AT MIDNIGHT — SOMA | 0.2 mi", HotspotListItemPresModel.FormatEndsAtString(T(0), "SoMa", 0.2));
 		Assert.Equal("9:00PM-MIDNIGHT — HAYES VALLEY | 1.3 mi", HotspotListItemPresModel.FormatStartEndString(T(21), T(24), "Hayes Valley", 1.26));

@@ -43,7 +43,10 @@ public class SignupTests
 	public void EmailSignUpShowsEachErrorThenActivatesAndOpensPayment()
 	{
 		Start();
-		Run("tap SIGN UP WITH EMAIL");
+		// Back to the landing page and on again: only the form now shown follows the sign-up.
+		Run("tap SIGN UP WITH EMAIL", "back", "tap SIGN UP WITH EMAIL");
+		var signUp = typeof(HotspotAndroid.SignUpActivity).GetField("viewModel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Utilities.SharedContext);
+		Assert.Equal((1, 1), (Handlers(signUp, "StateChanged"), Handlers(signUp, "VerificationFinished")));
 		Error(Run("tap Register"), "Name is required");
 		Run("type firstTextField Jane Roe", "type secondTextField jane@");
 		Error(Run("tap Register"), "Email address is invalid");
@@ -51,6 +54,7 @@ public class SignupTests
 		Error(Run("tap Register"), "Phone number is invalid");
 		Run("type thirdTextField 555 010 0001");
 		Error(Run("tap Register"), "An account with this phone number already exists.");
+		Error(BehindAFailingProxy("tap Register"), "Unknown Error occured. Status code (502)");
 
 		var phone = NewPhone();
 		var screen = Run("type thirdTextField " + phone, "type fourthTextField FREEDRINK", "tap Register");
@@ -79,6 +83,9 @@ public class SignupTests
 		Start();
 		Run("tap ALREADY REGISTERED? LOG IN");
 		Error(Run("type secondTextField (415) 000-0000", "tap Sign In"), "No account was found for this phone number.");
+		// Another account's number typed by mistake reaches the code; back, and on with one's own.
+		Assert.Contains("CODE: ", Run("type secondTextField 555 010 0001", "tap Sign In"));
+		Run("back", "tap ALREADY REGISTERED? LOG IN");
 
 		var screen = Run("type secondTextField 1" + phone, "tap Sign In");
 		Assert.Contains("[toast] Activation code send via SMS", screen);
@@ -88,6 +95,8 @@ public class SignupTests
 		Assert.Contains("lstCity", screen);
 		Assert.DoesNotContain("payment_webview", screen);
 		Assert.Equal(phone, Settings.SavedUser.phone_number);
+		// The token of the last sign-in replaces the one before, so home is asked for as this user.
+		Assert.True(Server.Read(s => s.Requests.Any(r => r.Path == "places" && r.UserId == s.UserByPhone(phone).Id)));
 	}
 
 	[Fact]

@@ -78,4 +78,40 @@ public static class TestApp
 	}
 
 	public static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
+
+	/// <summary>How many handlers the source's event has now.</summary>
+	public static int Handlers(object source, string eventName)
+	{
+		for (var type = source.GetType(); type != null; type = type.BaseType)
+			if (type.GetField(eventName, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance) is { } field)
+				return (field.GetValue(source) as Delegate)?.GetInvocationList().Length ?? 0;
+		throw new ArgumentException(eventName);
+	}
+
+	/// <summary>Runs the commands while the app's server can't be reached (a loopback port that nothing listens on).</summary>
+	public static string Offline(params string[] commands) => Elsewhere(null, commands);
+
+	/// <summary>Runs the commands while a proxy before the server answers each request with its own error page.</summary>
+	public static string BehindAFailingProxy(params string[] commands) =>
+		Elsewhere("HTTP/1.1 502 Bad Gateway\r\nContent-Type: text/html\r\nContent-Length: 24\r\nConnection: close\r\n\r\n<h1>502 Bad Gateway</h1>", commands);
+
+	static string Elsewhere(string answer, string[] commands)
+	{
+		var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		listener.Start();
+		var port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+		if (answer == null) listener.Stop();
+		else _ = Task.Run(async () => {
+			try {
+				while (true) using (var client = await listener.AcceptTcpClientAsync()) {
+					var stream = client.GetStream();
+					await stream.ReadAsync(new byte[65536]);
+					await stream.WriteAsync(System.Text.Encoding.ASCII.GetBytes(answer));
+				}
+			} catch (Exception) { } // stopped
+		});
+		var url = HotspotApi.Instance.BaseUrl;
+		HotspotApi.Instance.SwitchServer("http://127.0.0.1:" + port + "/api/");
+		try { return Run(commands); } finally { HotspotApi.Instance.SwitchServer(url); listener.Stop(); }
+	}
 }

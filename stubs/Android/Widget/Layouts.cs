@@ -58,7 +58,7 @@ namespace Android.Widget
 		internal override ViewGroup.LayoutParams CreateLayoutParams(int width, int height) => new LayoutParams(width, height);
 	}
 
-	public enum LayoutRules { AlignLeft = 5, AlignParentTop = 10, AlignParentRight = 11, AlignParentBottom = 12, CenterHorizontal = 14 }
+	public enum LayoutRules { AlignLeft = 5, AlignParentLeft = 9, AlignParentTop = 10, AlignParentRight = 11, AlignParentBottom = 12, CenterHorizontal = 14 }
 
 	public class ScrollView : FrameLayout
 	{

@@ -27,9 +27,11 @@ namespace Android.Content.PM
 			};
 		}
 
-		/// <summary>The device has one app for each outside action (a camera, a gallery, a browser...).</summary>
+		/// <summary>The device has one app for each outside action (a camera, a gallery, a browser...); no camera
+		/// app when HOTSPOT_CAMERA_APP is "none".</summary>
 		public IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags) =>
-			new List<ResolveInfo> { new ResolveInfo() };
+			intent?.Action == Android.Provider.MediaStore.ActionImageCapture && System.Environment.GetEnvironmentVariable("HOTSPOT_CAMERA_APP") == "none"
+				? new List<ResolveInfo>() : new List<ResolveInfo> { new ResolveInfo() };
 
 		public class NameNotFoundException : Java.Lang.Exception
 		{
