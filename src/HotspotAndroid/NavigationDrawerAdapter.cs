@@ -52,7 +52,7 @@ namespace HotspotAndroid
             var image = view.FindViewById<ImageView> (Resource.Id.navIconView);
             var tintPdf = new PorterDuffColorFilter (Color.White, PorterDuff.Mode.SrcAtop);
             image.SetColorFilter (tintPdf);
-            image.SetImageResource (NavigationDrawerViewModel.IcontForType (navItem.ItemType));
+            image.SetImageResource (NavigationDrawerViewModel.IconForType (navItem.ItemType));
 
             var label = view.FindViewById<TextView> (Resource.Id.horizontalLabel);
             label.Text = navItem.Label;

@@ -32,7 +32,7 @@ namespace HotspotShared
 			}
 		}
 
-		public double DayEndime {
+		public double DayEndTime {
 			get {
 				return this.EndTime % DealTime.DaySeconds;
 			}

@@ -261,11 +261,11 @@ namespace HotspotShared
 
                 case ItemRedemptionViewModelBase.DealRedemptionStatus.Used:
                     {
-                        var redemtptionString = string.Format ("PAID {0} FOR {1}", detailsModel.FormattedItemPrice, simpleDeal);
+                        var redemptionString = string.Format ("PAID {0} FOR {1}", detailsModel.FormattedItemPrice, simpleDeal);
                         doc = new DealRedemptionStatusPresModel();
                         doc.HeaderLabel = "VOUCHER REDEEMED";
                         doc.ExplainationColor = Constants.VoucherGray;
-                        doc.DealExplaination = Utilities.SplitStringInTwoLines(redemtptionString);
+                        doc.DealExplaination = Utilities.SplitStringInTwoLines(redemptionString);
                         doc.StatusString = "REDEEMED";
                         doc.StatusColor = Constants.HotspotOrange;
                         break;

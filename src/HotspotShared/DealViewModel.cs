@@ -115,9 +115,9 @@ namespace HotspotShared
 			// While the deal is running, only the end time is shown; otherwise both start and end
 			// are shown.
 			if (IsAvailableAtTime(DateTime.Now)) {
-				timeDesc = HotspotListItemPresModel.FormatEndsAtString (Utilities.ConvertSecondsToTime(timespan.DayEndime));
+				timeDesc = HotspotListItemPresModel.FormatEndsAtString (Utilities.ConvertSecondsToTime(timespan.DayEndTime));
 			} else {
-				timeDesc = HotspotListItemPresModel.FormatStartEndString (Utilities.ConvertSecondsToTime(timespan.DayStartTime), Utilities.ConvertSecondsToTime(timespan.DayEndime));
+				timeDesc = HotspotListItemPresModel.FormatStartEndString (Utilities.ConvertSecondsToTime(timespan.DayStartTime), Utilities.ConvertSecondsToTime(timespan.DayEndTime));
 			}
 
 			var deal = new InfoBlurbPresModel {
@@ -166,7 +166,7 @@ namespace HotspotShared
 			// Availability is checked first, so an out-of-hours deal shows the hours message
 			// rather than the limit message.
 			if (!IsAvailableAtTime (DateTime.Now)) {
-				var message = string.Format ("This deal is only available \n{0}", HotspotListItemPresModel.FormatStartEndString(Utilities.ConvertSecondsToTime(NextTimeSpan.DayStartTime), Utilities.ConvertSecondsToTime(NextTimeSpan.DayEndime)));
+				var message = string.Format ("This deal is only available \n{0}", HotspotListItemPresModel.FormatStartEndString(Utilities.ConvertSecondsToTime(NextTimeSpan.DayStartTime), Utilities.ConvertSecondsToTime(NextTimeSpan.DayEndTime)));
 				Utilities.ShowDialog(message, "Sorry", "OK");
 				return;
 			}

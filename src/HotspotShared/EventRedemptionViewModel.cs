@@ -83,7 +83,7 @@ namespace HotspotShared {
 		{
 
             // Built only once the event JSON is loaded; while it is null the status is Loading.
-            var DealNameAndPlace = eventJsonModel == null ? null : eventJsonModel.title.ToUpper() + " @ " + eventJsonModel.place.name.ToUpper();
+            var dealNameAndPlace = eventJsonModel == null ? null : eventJsonModel.title.ToUpper() + " @ " + eventJsonModel.place.name.ToUpper();
 
 			DealRedemptionStatusPresModel statusView = null;
 
@@ -96,7 +96,7 @@ namespace HotspotShared {
 				statusView = new DealRedemptionStatusPresModel {
 					HeaderLabel = "VOUCHER FOR:",
 					ExplainationColor = Constants.White,
-					DealExplaination = Utilities.SplitStringInTwoLines(DealNameAndPlace),
+					DealExplaination = Utilities.SplitStringInTwoLines(dealNameAndPlace),
 					StatusString = "SERVER ONLY: TAP TO REDEEM",
 					StatusColor = Constants.White
 				};
@@ -104,11 +104,11 @@ namespace HotspotShared {
 			case DealRedemptionStatus.Used:
                     // The redeemed text uses item_name as given, while the active text upper-cases
                     // the title.
-                    var DealText = string.Format("{0} @ {1}", eventJsonModel.item_name, eventJsonModel.place.name.ToUpper());
+                    var dealText = string.Format("{0} @ {1}", eventJsonModel.item_name, eventJsonModel.place.name.ToUpper());
 					statusView = new DealRedemptionStatusPresModel {
 						HeaderLabel = "VOUCHER REDEEMED",
 						ExplainationColor = Constants.VoucherGray,
-						DealExplaination = Utilities.SplitStringInTwoLines(DealText),
+						DealExplaination = Utilities.SplitStringInTwoLines(dealText),
 						StatusString = "REDEEMED",
 						StatusColor = Constants.HotspotOrange
 					};

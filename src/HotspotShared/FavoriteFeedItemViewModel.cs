@@ -7,18 +7,18 @@ namespace HotspotShared
 	/// </summary>
 	public class FavoriteFeedItemViewModel
 	{
-		private FavoriteFeedItemJsonModel j;
+		private FavoriteFeedItemJsonModel json;
 
-		public FavoriteFeedItemViewModel (FavoriteFeedItemJsonModel j)
+		public FavoriteFeedItemViewModel (FavoriteFeedItemJsonModel json)
 		{
-			this.j = j;
+			this.json = json;
 		}
 
 		public int DealPlaceId {
 			get {
 				var ret = -1;
 				// A missing or non-numeric id yields -1.
-				if (!int.TryParse (j.deal_place_id, out ret)) {
+				if (!int.TryParse (json.deal_place_id, out ret)) {
 					ret = -1;
 				}
 				return ret;
@@ -29,10 +29,10 @@ namespace HotspotShared
 			get {
 				// Only exact lowercase "facebook" or "twitter" match; any other value is treated
 				// as user activity.
-				if (j.source == "facebook") {
+				if (json.source == "facebook") {
 					return FavoriteFeedViewModel.Source.Facebook;
 				}
-				if (j.source == "twitter") {
+				if (json.source == "twitter") {
 					return FavoriteFeedViewModel.Source.Twitter;
 				}
 				return FavoriteFeedViewModel.Source.UserActivity;
@@ -44,8 +44,8 @@ namespace HotspotShared
 		public void ToggleFollowing ()
 		{
 			Utilities.ShowDialog (
-				message: string.Format ("Would you like to unfollow {0}?", j.name),
-				title: string.Format ("Unfollow {0}?", j.name),
+				message: string.Format ("Would you like to unfollow {0}?", json.name),
+				title: string.Format ("Unfollow {0}?", json.name),
 				positiveButtonTitle: "Unfollow",
 				positiveButtonAction: () => {
 				// Despite the unfollow wording, this toggles, so it follows again if the place is
@@ -67,7 +67,7 @@ namespace HotspotShared
 		public FavoriteFeedItemPresModel GetPresModel ()
 		{
 			// Convert the timestamp to a legible form.
-			var postedTime = new DateTime (1970, 1, 1, 0, 0, 0, DateTimeKind.Utc) + TimeSpan.FromSeconds (j.date_created);
+			var postedTime = new DateTime (1970, 1, 1, 0, 0, 0, DateTimeKind.Utc) + TimeSpan.FromSeconds (json.date_created);
 			// Creation time is Unix seconds in UTC, converted to local time to compare with the
 			// local clock.
 			postedTime = postedTime.ToLocalTime ();
@@ -93,7 +93,7 @@ namespace HotspotShared
 				byline = @" via";
 			}
 
-			var bylineText = j.name + byline;
+			var bylineText = json.name + byline;
 			var attributedName = new AttributedText (bylineText);
 			// Length of the name part only; e.g. "Bar via" gives 7 - 4 = 3.
 			var nameLength = bylineText.Length - byline.Length;
@@ -111,10 +111,10 @@ namespace HotspotShared
 
 			var pres = new FavoriteFeedItemPresModel {
 				HeaderContent = attributedName,
-				PostContent = j.message,
-				PostImageUrl = j.image_url,
-				HasPostImage = !string.IsNullOrEmpty (j.image_url),
-				ProfileImageUrl = j.thumbnail,
+				PostContent = json.message,
+				PostImageUrl = json.image_url,
+				HasPostImage = !string.IsNullOrEmpty (json.image_url),
+				ProfileImageUrl = json.thumbnail,
 				TimeStampDescription = timeString,
 				ItemSource = ItemSource
 			};

@@ -4,14 +4,14 @@ namespace HotspotShared
 {
     public class FriendPresModel
     {
-        public FriendPresModel(UserJsonModel j, bool isFriend)
+        public FriendPresModel(UserJsonModel json, bool isFriend)
         {
             // Bold span covers the first name plus the following space; the rest is plain.
-            var firstLength = j.first_name.Length + 1;
-            var fullName = j.first_name + " " + j.last_name;
+            var firstLength = json.first_name.Length + 1;
+            var fullName = json.first_name + " " + json.last_name;
             UserName = new AttributedText(fullName) { Attributes = new List<TextAttribute> { new TextAttribute {IsBold = true, StartIndex = 0, EndIndex = firstLength}, new TextAttribute {IsBold = false, StartIndex = firstLength, EndIndex = fullName.Length}} };
             IsFriend = isFriend;
-            Id = j.id.ToString();
+            Id = json.id.ToString();
         }
 
         public AttributedText UserName { get; private set; }

@@ -78,10 +78,9 @@ namespace HotspotShared {
 			}
 			else
 			{
-				// Uses the current culture despite the variable name, so day names follow the
-				// device language.
-				CultureInfo us = System.Globalization.CultureInfo.CurrentCulture;
-				day = us.DateTimeFormat.GetDayName (startTime.DayOfWeek).ToUpper();
+				// Uses the current culture, so day names follow the device language.
+				CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+				day = culture.DateTimeFormat.GetDayName (startTime.DayOfWeek).ToUpper();
 			}
 
 			return String.Format ("{0}, {1} - {2}", day, FormatDate (startTime), FormatDate (endTime));

@@ -18,16 +18,16 @@ namespace HotspotShared
 
 	public class ContactViewModel
 	{
-		ContactJsonModel j;
+		ContactJsonModel json;
 		public ContactViewModel(ContactJsonModel jsonModel)
 		{
-			j = jsonModel;
+			json = jsonModel;
 		}
 
-		public int Id { get { return j.id; } }
-		public string Name { get { return j.name; } }
-		public string PhoneNumber { get { return j.phone_number; } }
-		public string NormalizedPhoneNumber { get { return j.normalized_phone; } }
+		public int Id { get { return json.id; } }
+		public string Name { get { return json.name; } }
+		public string PhoneNumber { get { return json.phone_number; } }
+		public string NormalizedPhoneNumber { get { return json.normalized_phone; } }
 
 		public MinimumContactModel GetJsonObject()
 		{
@@ -76,7 +76,7 @@ namespace HotspotShared
 			NavItems = navItems;
 		}
 
-		public static int IcontForType(NavigationDrawerViewModel.NavItemType t)
+		public static int IconForType(NavigationDrawerViewModel.NavItemType t)
 		{
 			switch (t)
 			{

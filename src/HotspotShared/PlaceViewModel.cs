@@ -5,17 +5,17 @@ namespace HotspotShared
 {
 	public class PlaceViewModel
 	{
-		private PlaceJsonModel j;
+		private PlaceJsonModel json;
 		private Position userLocation;
 
 		public PlaceViewModel (PlaceJsonModel jsonModel, Position pos)
 		{
-			j = jsonModel;
+			json = jsonModel;
 
 			string l1, l2;
 			// Name is split at the word midpoint for two-line display; a one-word name lands on
 			// line two with line one empty.
-			Utilities.SplitStringInTwoLines (j.name, out l1, out l2);
+			Utilities.SplitStringInTwoLines (json.name, out l1, out l2);
 			NameLineOne = l1.ToUpper ();
 			NameLineTwo = l2.ToUpper ();
 
@@ -27,23 +27,23 @@ namespace HotspotShared
 			userLocation = pos;
 		}
 
-		public int Id { get { return j.id; } }
-		public string Name { get { return j.name; } }
+		public int Id { get { return json.id; } }
+		public string Name { get { return json.name; } }
 		public string NameLineOne { get; private set; }
 		public string NameLineTwo { get; private set; }
-		public string Description { get { return j.place_description; } }
+		public string Description { get { return json.place_description; } }
 		/// <summary>
 		/// Recomputed on every read from the position captured at construction, so it does not
 		/// follow later location updates.
 		/// </summary>
 		public double DistanceFromUser { get { return DistanceTo(Location, userLocation);} }
-		public string Address { get { return j.street_address; } }
-		public string ImageUrl { get { return j.image_url; } }
-		public string LargImageUrl { get { return j.large_image_url; } }
+		public string Address { get { return json.street_address; } }
+		public string ImageUrl { get { return json.image_url; } }
+		public string LargeImageUrl { get { return json.large_image_url; } }
 		/// <summary>
 		/// Missing review counts read as 0.
 		/// </summary>
-		public int YelpReviewCount { get { return j.yelp_review_count ?? 0; } }
+		public int YelpReviewCount { get { return json.yelp_review_count ?? 0; } }
 		public Xamarin.Geolocation.Position Location { get; private set; }
 
 		/// <summary>
@@ -56,13 +56,13 @@ namespace HotspotShared
 			double lat2 = pos2.Latitude;
 			double lon2 = pos2.Longitude;
 			double theta = lon1 - lon2;
-			double pheta = Math.PI * theta/180.0;
+			double radTheta = Math.PI * theta/180.0;
 
 			double radLat1 = Math.PI * lat1/180.0;
 			double radLat2 = Math.PI * lat2/180.0;
 
 			double dist =
-				Math.Sin (radLat1) * Math.Sin (radLat2) + Math.Cos (radLat1) * Math.Cos (radLat2) * Math.Cos (pheta);
+				Math.Sin (radLat1) * Math.Sin (radLat2) + Math.Cos (radLat1) * Math.Cos (radLat2) * Math.Cos (radTheta);
 
 			// Rounding can push dist slightly outside [-1, 1] for identical points; it is clamped
 			// so that Acos does not return NaN.

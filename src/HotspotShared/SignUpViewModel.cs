@@ -18,7 +18,7 @@ namespace HotspotShared
         /// Current state of the view
         /// Toggling this will trigger an event to refresh the model
         /// </summary>
-        private State s;
+        private State state;
 
         /// <summary>
         /// The last space-separated word becomes the last name, and everything before it becomes
@@ -99,9 +99,7 @@ namespace HotspotShared
                             return HotspotApi.Instance.Login_CreateAccount(firstName, lastName, email, phoneNumber, promoCode, string.Empty, string.Empty);
                         }).ContinueWith ((t) => {
                             Utilities.HideSpinner();
-                            // The helper returns true on success even though it names its local
-                            // variable error. The state moves to code verification only when the
-                            // call succeeded.
+                            // The state moves to code verification only when the call succeeded.
                             if(CheckAndShowErrorForTask(t)){
                                 Utilities.ShowToast("Activation code send via SMS", 2000);
                                 this.CurrentState = State.CodeVerification;
@@ -208,9 +206,9 @@ namespace HotspotShared
         /// </summary>
         static bool CheckAndShowErrorForTask<T>(Task<ApiResponse<T>> t) where T : new()
         {
-            var error = true;
+            var success = true;
             if(t.IsFaulted || !t.Result.Success){
-                error = false;
+                success = false;
                 string errorMessage = "Unknown error occured.";
 
                 if(!t.IsFaulted && t.Result != null && t.Result.ErrorMessage != null){
@@ -219,7 +217,7 @@ namespace HotspotShared
 
                 Utilities.ShowError(errorMessage, "Error");
             }
-            return error;
+            return success;
         }
 
 
@@ -272,21 +270,21 @@ namespace HotspotShared
         {
             get
             {
-                return s;
+                return state;
             }
             set
             {
                 // if changing states, then fire the event
                 // which causes the view to reinitialize
-                bool changingState = s != value;
+                bool changingState = state != value;
 
                 // set the new state
-                s = value; 
+                state = value; 
                 // The event fires only on a real change. Setting the same state again does not
                 // redraw the view.
                 if(changingState && StateChanged != null)
                 {
-                    StateChanged(this, s);
+                    StateChanged(this, state);
                 }
             }
         }

@@ -139,12 +139,12 @@ namespace HotspotShared {
                 var dealTime = this.dealHoursHelper.NextAvailableTime(DateTime.Now);
                 string timeDesc;
                 if (this.dealHoursHelper.IsAvailableAtTime (DateTime.Now)) {
-                    timeDesc = HotspotListItemPresModel.FormatEndsAtString (Utilities.ConvertSecondsToTime (dealTime.DayEndime), 
+                    timeDesc = HotspotListItemPresModel.FormatEndsAtString (Utilities.ConvertSecondsToTime (dealTime.DayEndTime), 
                                                                            venueModel.neighborhood, Place.DistanceFromUser);
 
                 } else {
                     timeDesc = HotspotListItemPresModel.FormatStartEndString (Utilities.ConvertSecondsToTime (dealTime.DayStartTime),
-                                                                              Utilities.ConvertSecondsToTime (dealTime.DayEndime),
+                                                                              Utilities.ConvertSecondsToTime (dealTime.DayEndTime),
                                                                              venueModel.neighborhood, Place.DistanceFromUser);
                 }
                 rowModel.TimeDescription = timeDesc;
@@ -323,11 +323,11 @@ namespace HotspotShared {
                 string subHeadline;
                 var dealTime = this.dealHoursHelper.NextAvailableTime(DateTime.Now);
                 if(this.dealHoursHelper.IsAvailableAtTime(DateTime.Now)) {
-                    subHeadline = HotspotListItemPresModel.FormatEndsAtString(Utilities.ConvertSecondsToTime(dealTime.DayEndime));
+                    subHeadline = HotspotListItemPresModel.FormatEndsAtString(Utilities.ConvertSecondsToTime(dealTime.DayEndTime));
                 }
                 else {
                     subHeadline = HotspotListItemPresModel.FormatStartEndString(Utilities.ConvertSecondsToTime(dealTime.DayStartTime),
-                        Utilities.ConvertSecondsToTime(dealTime.DayEndime));
+                        Utilities.ConvertSecondsToTime(dealTime.DayEndTime));
                 }
                 
                 var dealBlurb = new InfoBlurbPresModel() {
@@ -388,7 +388,7 @@ namespace HotspotShared {
                 var msg = 
                     string.Format("This deal is only available \n{0}",
                       HotspotListItemPresModel.FormatStartEndString(Utilities.ConvertSecondsToTime(dealHoursHelper.NextAvailableTime(DateTime.Now).DayStartTime),
-                                                                    Utilities.ConvertSecondsToTime(dealHoursHelper.NextAvailableTime(DateTime.Now).DayEndime)));
+                                                                    Utilities.ConvertSecondsToTime(dealHoursHelper.NextAvailableTime(DateTime.Now).DayEndTime)));
                 Utilities.ShowDialog(msg, "Sorry", "OK", null);
             }
             else if(!this.IsDealActive) {
@@ -439,11 +439,11 @@ namespace HotspotShared {
                 string subHeadline;
                 var dealTime = this.happyHourHoursHelper.NextAvailableTime(DateTime.Now);
                 if(this.happyHourHoursHelper.IsAvailableAtTime(DateTime.Now)) {
-                    subHeadline = HotspotListItemPresModel.FormatEndsAtString(Utilities.ConvertSecondsToTime(dealTime.DayEndime));
+                    subHeadline = HotspotListItemPresModel.FormatEndsAtString(Utilities.ConvertSecondsToTime(dealTime.DayEndTime));
                 }
                 else {
                     subHeadline = HotspotListItemPresModel.FormatStartEndString(Utilities.ConvertSecondsToTime(dealTime.DayStartTime),
-                        Utilities.ConvertSecondsToTime(dealTime.DayEndime));
+                        Utilities.ConvertSecondsToTime(dealTime.DayEndTime));
                 }
 
                 var hhBlurb = new InfoBlurbPresModel() {

@@ -220,7 +220,7 @@ public class HomeTests : IDisposable
 		var next = hours.NextAvailableTime(At(day, hour));
 		Assert.Equal((DayOfWeek)nextDay, next.StartDay);
 		Assert.Equal(nextFrom * H, next.DayStartTime);
-		Assert.Equal(nextTo * H, next.DayEndime);
+		Assert.Equal(nextTo * H, next.DayEndTime);
 	}
 
 	[Fact]
@@ -234,7 +234,7 @@ public class HomeTests : IDisposable
 		}, "Test");
 		var next = hours.NextAvailableTime(At(1, 15));
 		Assert.Equal(16 * H, next.DayStartTime);
-		Assert.Equal(21 * H, next.DayEndime);
+		Assert.Equal(21 * H, next.DayEndTime);
 		Assert.True(hours.IsAvailableAtTime(At(1, 20.5)));
 		Assert.False(hours.IsAvailableAtTime(At(1, 21.5)));
 		Assert.Equal(DayOfWeek.Tuesday, hours.NextAvailableTime(At(1, 21.5)).StartDay);
@@ -247,7 +247,7 @@ public class HomeTests : IDisposable
 		var saturdayNight = new DealHoursHelper(new List<HoursJsonModel> { new() { start = 22 * H, end = 26 * H, days = "00000001" } }, "Test");
 		Assert.True(saturdayNight.IsAvailableAtTime(At(6, 23)));
 		Assert.True(saturdayNight.IsAvailableAtTime(At(0, 1)));
-		Assert.Equal(2 * H, saturdayNight.NextAvailableTime(At(0, 1)).DayEndime);
+		Assert.Equal(2 * H, saturdayNight.NextAvailableTime(At(0, 1)).DayEndTime);
 		Assert.False(saturdayNight.IsAvailableAtTime(At(0, 3)));
 		Assert.Equal(DayOfWeek.Saturday, saturdayNight.NextAvailableTime(At(0, 3)).StartDay);
 	}
