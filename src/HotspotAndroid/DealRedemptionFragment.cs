@@ -75,10 +75,10 @@ namespace HotspotAndroid
 
 			// Status changes call UpdateView(View), which needs the view to exist, so they are
 			// subscribed only after it is built.
-			viewModel.StatusChanged += ViewModel_LoadingStateChanged;
+			viewModel.StatusChanged += ViewModel_StatusChanged;
 
 			showPaymentAuthorization = delegate(object sender, BeaconJsonModel e) {
-				ShowPaymentInfO(e);
+				ShowPaymentInfo(e);
 			};
 			viewModel.ShowPaymentAuthorization += showPaymentAuthorization;
 
@@ -96,9 +96,9 @@ namespace HotspotAndroid
             // Opens the dialer with the number filled in rather than placing the call, so no call
             // permission is needed.
             btn.Click+= delegate(object sender, EventArgs e) {
-                var call_intent = new Intent(Intent.ActionDial);
-                call_intent.SetData(Android.Net.Uri.Parse("tel:5555550100"));
-                StartActivity(call_intent);
+                var callIntent = new Intent(Intent.ActionDial);
+                callIntent.SetData(Android.Net.Uri.Parse("tel:5555550100"));
+                StartActivity(callIntent);
             };
             return view;
 		}
@@ -110,7 +110,7 @@ namespace HotspotAndroid
 		{
 			base.OnDestroyView ();
 			FavoriteFeedViewModel.Instance.FollowStateChanged -= followStateChanged;
-			viewModel.StatusChanged -= ViewModel_LoadingStateChanged;
+			viewModel.StatusChanged -= ViewModel_StatusChanged;
 			viewModel.ShowPaymentAuthorization -= showPaymentAuthorization;
 		}
 
@@ -164,11 +164,11 @@ namespace HotspotAndroid
 				typeImage.SetColorFilter(filter);
 			}
 
-			var barcodeimage = rootView.FindViewById<ImageView> (Resource.Id.btnBarcodeImage);
-			barcodeimage.SetImageResource (typeResourceId);
+			var barcodeImage = rootView.FindViewById<ImageView> (Resource.Id.btnBarcodeImage);
+			barcodeImage.SetImageResource (typeResourceId);
 		}
 
-		void ViewModel_LoadingStateChanged (object sender, EventArgs e)
+		void ViewModel_StatusChanged (object sender, EventArgs e)
 		{
 			UpdateView (View);
 		}
@@ -187,7 +187,7 @@ namespace HotspotAndroid
 		/// Opens payment entry as a modal; a successful save forces a deal reload so the status
 		/// reflects the new payment.
 		/// </summary>
-		void ShowPaymentInfO(BeaconJsonModel beacon)
+		void ShowPaymentInfo(BeaconJsonModel beacon)
 		{
 			var fragment = new SavePaymentFragment (beacon);
 			fragment.PaymentAddedSuccessfully += delegate(object sender, EventArgs e2) {
@@ -208,8 +208,8 @@ namespace HotspotAndroid
 		{
 			var ft = FragmentManager.BeginTransaction ();
 
-			NeedHelpFragment editNameDialog = new NeedHelpFragment(viewModel.GetNeedHelpPresModel());
-			editNameDialog.Show (ft, "dialog_fragment");
+			NeedHelpFragment needHelpDialog = new NeedHelpFragment(viewModel.GetNeedHelpPresModel());
+			needHelpDialog.Show (ft, "dialog_fragment");
 		}
 	}
 }

@@ -105,7 +105,7 @@ namespace HotspotAndroid
 			}
 
 			// This works for both new and recycled rows because the button id is fixed.
-			var xButtonTest = view.FindViewById<ImageButton> (FAVORITE_BUTTON_ID);
+			var favoriteButton = view.FindViewById<ImageButton> (FAVORITE_BUTTON_ID);
 			var contentHeader = view.FindViewById<TextView>(Resource.Id.FavoriteFeedListItemHeader);
 			var postTimeTextView = view.FindViewById<TextView>(Resource.Id.FavoriteFeedListItemPostTime);
 			var postContentTextView = view.FindViewById<TextView>(Resource.Id.FavoriteFeedListItemPostContent);
@@ -122,15 +122,15 @@ namespace HotspotAndroid
 			// Items with no social source get neither a source logo nor a follow toggle.
 			if (presModel.ItemSource == FavoriteFeedViewModel.Source.UserActivity) {
 				socialSourceImageView.Visibility = ViewStates.Gone;
-				xButtonTest.Visibility = ViewStates.Gone;
+				favoriteButton.Visibility = ViewStates.Gone;
 			} else {
 				socialSourceImageView.Visibility = ViewStates.Visible;
-				xButtonTest.Visibility = ViewStates.Visible;
+				favoriteButton.Visibility = ViewStates.Visible;
 
 				// A new listener is set on each bind, replacing the one on the recycled button, so
 				// a click acts on the item now shown.
 				var listener = new XButtonClickListener (vm);
-				xButtonTest.SetOnClickListener (listener);
+				favoriteButton.SetOnClickListener (listener);
 				listener.Clicked += (object sender, FavoriteFeedItemViewModel e) => e.ToggleFollowing ();
 
 				if (presModel.ItemSource == FavoriteFeedViewModel.Source.Facebook) {

@@ -74,7 +74,7 @@ namespace HotspotAndroid
 
 			// The payment page is opened only after the home page has been pushed, so closing it
 			// returns to home.
-			var paymentRquestedOnLoad = (Intent == null) ? false : Intent.GetBooleanExtra (Show_Payment_On_Load, false);
+			var paymentRequestedOnLoad = (Intent == null) ? false : Intent.GetBooleanExtra (Show_Payment_On_Load, false);
 
 			// Set before any view model is created, which may read this shared context.
 			Utilities.SharedContext = this;
@@ -169,7 +169,7 @@ namespace HotspotAndroid
 				System.Console.WriteLine("Unable to register for GCM. Exception is " + e.ToString());
 			}
 
-			if (paymentRquestedOnLoad) {
+			if (paymentRequestedOnLoad) {
 				NavigateToPage (NavigationDrawerViewModel.NavItemType.Payment);
 			}
 		}

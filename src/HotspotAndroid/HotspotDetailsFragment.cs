@@ -120,7 +120,7 @@ namespace HotspotAndroid
             viewModel.NotifyDetailsViewed ();
 
             // set the header card info
-            var detailsViewModel = viewModel.GetDetailsView();
+            var detailsView = viewModel.GetDetailsView();
             var cardView = view.FindViewById<View>(Resource.Id.detailsHeaderCard);
             var listItemView = viewModel.GetListItemView();
             // Description and time text are cleared on this shared list item before it fills the
@@ -146,8 +146,8 @@ namespace HotspotAndroid
                 {
                     imageUrls.AddRange (listItemView.BackgroundUrls);
                 }
-                var pagerAdater = new PhotosPagerAdapter (imageUrls, listItemView);
-                imageSwipeContainer.SetAdapter (pagerAdater);
+                var pagerAdapter = new PhotosPagerAdapter (imageUrls, listItemView);
+                imageSwipeContainer.SetAdapter (pagerAdapter);
             }
             imageSwipeContainer.SetBackgroundColor (Constants.ExtraLightGray.AndroidColor);
             imageSwipeContainer.SetShowBottomOpacity (true);
@@ -173,13 +173,13 @@ namespace HotspotAndroid
                 InfoBlurbPresModel.InfoType.Directions
             };
             var totalBlurbs = 0;
-            var shownBlurbs = categories.Count (detailsViewModel.InfoBlurbs.ContainsKey);
+            var shownBlurbs = categories.Count (detailsView.InfoBlurbs.ContainsKey);
             foreach(var type in categories)
             {
-                if (!detailsViewModel.InfoBlurbs.ContainsKey (type))
+                if (!detailsView.InfoBlurbs.ContainsKey (type))
                     continue;
                 totalBlurbs++;
-                AddBlurb(inflater, detailsViewModel.InfoBlurbs[type], blurbContainer);
+                AddBlurb(inflater, detailsView.InfoBlurbs[type], blurbContainer);
                 // add a divider / separtor in-between all the blurbs
                 if (totalBlurbs != shownBlurbs)
                 {
@@ -302,7 +302,7 @@ namespace HotspotAndroid
         /// </summary>
         private void UpdateBottomBar(View view)
         {
-            var dealViewModel = viewModel.GetDetailsView();
+            var detailsView = viewModel.GetDetailsView();
             var dealButton = view.FindViewById<Button>(Resource.Id.dealButton);
             dealButton.SetBackgroundResource(Resource.Drawable.MediumBlue);
 
@@ -310,20 +310,20 @@ namespace HotspotAndroid
             var bottomBarAddition = view.FindViewById(Resource.Id.bottomBarAddition);
 
             var checkinCheckMark = view.FindViewById<ImageView>(Resource.Id.checkinCheckMark);
-            checkinCheckMark.Visibility = dealViewModel.CheckInCheckVisible ? 
+            checkinCheckMark.Visibility = detailsView.CheckInCheckVisible ? 
                 ViewStates.Visible : ViewStates.Gone;
 
             var checkInLabel = view.FindViewById<TextView>(Resource.Id.checkinLabel);
-            checkInLabel.Text = dealViewModel.CheckInMessage;
+            checkInLabel.Text = detailsView.CheckInMessage;
 
             var checkInHelp = view.FindViewById<ImageButton>(Resource.Id.checkinHelpButton);
-            checkInHelp.Visibility = dealViewModel.CheckInHelpVisible ? 
+            checkInHelp.Visibility = detailsView.CheckInHelpVisible ? 
                 ViewStates.Visible : ViewStates.Gone;
 
             var bottomSpacer = view.FindViewById<LinearLayout>(Resource.Id.bottomSpacer);
             // The spacer gets taller (40dp against 6dp) to make room for the help button or check
             // mark row.
-            if (dealViewModel.CheckInHelpVisible || dealViewModel.CheckInCheckVisible)
+            if (detailsView.CheckInHelpVisible || detailsView.CheckInCheckVisible)
             {
                 bottomSpacer.LayoutParameters.Height = AndroidUtilities.DipToPixels(Activity, 40);
             }
@@ -332,7 +332,7 @@ namespace HotspotAndroid
                 bottomSpacer.LayoutParameters.Height = AndroidUtilities.DipToPixels(Activity, 6);
             }
 
-            if (dealViewModel.BottomButtonEnabled)
+            if (detailsView.BottomButtonEnabled)
             {
                 dealButton.Alpha = publicSwitch.Alpha = 1;
                 dealButton.Enabled = publicSwitch.Enabled = true;
@@ -364,10 +364,10 @@ namespace HotspotAndroid
             publicSwitch.ThumbDrawable = AndroidUtilities.BuildSwitchThumb ();
 
             var bottomButton = view.FindViewById<TextView>(Resource.Id.dealButtonLabel);
-            if (dealViewModel.IsBottomButtonVisible)
+            if (detailsView.IsBottomButtonVisible)
             {
-                dealButton.Text = dealViewModel.BottomButtonLabel;
-                bottomButton.TextFormatted = dealViewModel.PublicityDescription.ToSpannable();
+                dealButton.Text = detailsView.BottomButtonLabel;
+                bottomButton.TextFormatted = detailsView.PublicityDescription.ToSpannable();
             }
             else
             {

@@ -63,11 +63,11 @@ namespace HotspotAndroid
 			ClickableTextView cancelView = new ClickableTextView (this.activity);
 			cancelView.Text = "Cancel";
 			cancelView.TextSize = 16;
-			var H_ExtraLightGray = Constants.LightGray.AndroidColor;
+			var pressedLightGray = Constants.LightGray.AndroidColor;
 			// Alpha 128 of 255 is about half opacity. This colour is the second one passed to
 			// SetColors for Cancel, APPLY and HELP?.
-			H_ExtraLightGray.A = 128;
-			cancelView.SetColors (Constants.LightGray.AndroidColor, H_ExtraLightGray);
+			pressedLightGray.A = 128;
+			cancelView.SetColors (Constants.LightGray.AndroidColor, pressedLightGray);
 			cancelView.Click += (sender, e) => {
 				LeftButtonClicked (this, NavigationButton.ButtonEnum.Cancel);
 			};
@@ -101,23 +101,23 @@ namespace HotspotAndroid
 			ClickableTextView applyView = new ClickableTextView (this.activity);
 			applyView.Text = "APPLY";
 			applyView.TextSize = 16;
-			applyView.SetColors (HotspotShared.Constants.HotspotOrange.AndroidColor, H_ExtraLightGray);
+			applyView.SetColors (HotspotShared.Constants.HotspotOrange.AndroidColor, pressedLightGray);
 			applyView.Click += (sender, e) => {
 				RightButtonClicked (this, NavigationButton.ButtonEnum.Apply);
 			};
 			AddViewInLayout (false, applyView, 1);
 			rightButtonIndexes[NavigationButton.ButtonEnum.Apply] = 1;
 
-			ImageButton mapButton = AddImageButton (Resource.Drawable.news_feed, rightAnimator, 2);
-			mapButton.Click += (sender, e) => {
+			ImageButton newsFeedButton = AddImageButton (Resource.Drawable.news_feed, rightAnimator, 2);
+			newsFeedButton.Click += (sender, e) => {
 				RightButtonClicked (this, NavigationButton.ButtonEnum.NewsFeed);
 			};
 			rightButtonIndexes[NavigationButton.ButtonEnum.NewsFeed] = 2;
 
 			// This second news-feed button has the same click action. It sits in its own layout so
 			// the new-items dot can be drawn over it.
-			ImageButton mapButtonNew = BuildImageButton (Resource.Drawable.news_feed);
-			mapButtonNew.Click += (sender, e) => {
+			ImageButton newsFeedNewItemsButton = BuildImageButton (Resource.Drawable.news_feed);
+			newsFeedNewItemsButton.Click += (sender, e) => {
 				RightButtonClicked (this, NavigationButton.ButtonEnum.NewsFeed);
 			};
 
@@ -126,12 +126,12 @@ namespace HotspotAndroid
 			RelativeLayout.LayoutParams buttonLayout = new RelativeLayout.LayoutParams (ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.MatchParent);
 			buttonLayout.AddRule (LayoutRules.AlignParentRight);
 
-			newLayout.AddView (mapButtonNew, buttonLayout);
+			newLayout.AddView (newsFeedNewItemsButton, buttonLayout);
 
-			ImageView noView = new ImageView (this.activity);
-			noView.FocusableInTouchMode = false;
-			noView.Clickable = false;
-			noView.SetImageResource (Resource.Drawable.active_dot);
+			ImageView dotView = new ImageView (this.activity);
+			dotView.FocusableInTouchMode = false;
+			dotView.Clickable = false;
+			dotView.SetImageResource (Resource.Drawable.active_dot);
 			int dotSize = AndroidUtilities.DipToPixels (this.activity, 10);
 
 			// The dot is 10 dp square, inset 10 dp from the right and bottom edges of the button's
@@ -141,14 +141,14 @@ namespace HotspotAndroid
 			dotLayout.AddRule (LayoutRules.AlignParentBottom);
 			dotLayout.RightMargin = dotSize;
 			dotLayout.BottomMargin = dotSize;
-			newLayout.AddView (noView, dotLayout);
+			newLayout.AddView (dotView, dotLayout);
 			AddViewInLayout (false, newLayout, 3);
 			rightButtonIndexes[NavigationButton.ButtonEnum.NewsFeedNewItems] = 3;
 
 			ClickableTextView helpView = new ClickableTextView (this.activity);
 			helpView.Text = "HELP?";
 			helpView.TextSize = 16;
-			helpView.SetColors (HotspotShared.Constants.HotspotOrange.AndroidColor, H_ExtraLightGray);
+			helpView.SetColors (HotspotShared.Constants.HotspotOrange.AndroidColor, pressedLightGray);
 			helpView.Click += (sender, e) => {
 				RightButtonClicked (this, NavigationButton.ButtonEnum.Help);
 			};

@@ -67,10 +67,10 @@ namespace HotspotAndroid
 			View v = inflater.Inflate (Resource.Layout.fragment_save_payment, container, false);
 			v.ApplyFontRecursively ();
 
-			InfoBlurbPresModel archivePass;
+			InfoBlurbPresModel blurbModel;
             if (this.IsDeal)
             {
-                archivePass = new InfoBlurbPresModel 
+                blurbModel = new InfoBlurbPresModel 
 			    {
 				    Type = InfoBlurbPresModel.InfoType.AlmostThere,
                     Description = "You won't be charged until your voucher is redeemed and you've received your message.",
@@ -79,7 +79,7 @@ namespace HotspotAndroid
             }
             else if (this.IsEvent)
             {
-                archivePass = new InfoBlurbPresModel
+                blurbModel = new InfoBlurbPresModel
                 {
                     Type = InfoBlurbPresModel.InfoType.AlmostThere,
                     Headline = "Add Payment", 
@@ -88,14 +88,14 @@ namespace HotspotAndroid
             }
             else
             {
-                archivePass = new InfoBlurbPresModel
+                blurbModel = new InfoBlurbPresModel
                 {
                     Type = InfoBlurbPresModel.InfoType.AlmostThere,
                     Description = "Save time by linking payment before you go out. You're only charged when you actually buy drinks or tickets.",
                     Headline = "Add Payment"
                 };
             }
-			new InfoBlurbView (v.FindViewById<LinearLayout> (Resource.Id.welcome_blurb), archivePass);
+			new InfoBlurbView (v.FindViewById<LinearLayout> (Resource.Id.welcome_blurb), blurbModel);
 
 			Button saveButton = v.FindViewById<Button> (Resource.Id.submit_button);
 			//use same save button from paymentFragment, so no need to re-set ID. Just change text
@@ -173,10 +173,10 @@ namespace HotspotAndroid
 				var model = new PaymentModel{ Token = t.Result.Result.client_token};
 				AddPaymentInfo addPaymentTemplate = new AddPaymentInfo{ Model = model};
 
-				string generatedOuput = addPaymentTemplate.GenerateString();
+				string generatedOutput = addPaymentTemplate.GenerateString();
 				// The https base URL gives the inline page a secure origin for loading the
 				// Braintree script.
-				webView.LoadDataWithBaseURL("https://www.app.example/", generatedOuput, "text/html", "UTF-8", null);
+				webView.LoadDataWithBaseURL("https://www.app.example/", generatedOutput, "text/html", "UTF-8", null);
 			}, TaskScheduler.FromCurrentSynchronizationContext());
 			return v;
 		}
@@ -184,13 +184,13 @@ namespace HotspotAndroid
 		public override NavigationBarPresModel GetNavigationBarView ()
 		{
             var title = (this.IsDeal || this.IsEvent) ? "One Time Setup" : "Payment Info";
-			var archiveModel = new NavigationBarPresModel
+			var navigationModel = new NavigationBarPresModel
 			{
 				HeaderText = title,
 				IsSegmentSwitcherShowing = false,
 				LeftButton = new NavigationButton{ ButtonType = NavigationButton.ButtonEnum.Cancel}
 			};
-			return archiveModel;
+			return navigationModel;
 		}
 
 		public static string TagName { get { return "PromoCode"; } }

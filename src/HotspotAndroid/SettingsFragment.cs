@@ -52,16 +52,16 @@ namespace HotspotAndroid
 
                             // Reboot this sucka!
                             var intent = new Intent( this.Activity, typeof(LaunchActivity) );
-                            int mPendingIntentId = 123456;
+                            int pendingIntentId = 123456;
                             // CancelCurrent replaces any earlier pending intent with this request
                             // code, so only one relaunch is scheduled.
-                            var mPendingIntent = PendingIntent.GetActivity( this.Activity, mPendingIntentId, intent, PendingIntentFlags.CancelCurrent);
+                            var pendingIntent = PendingIntent.GetActivity( this.Activity, pendingIntentId, intent, PendingIntentFlags.CancelCurrent);
 
-                            AlarmManager mgr = (AlarmManager) this.Activity.GetSystemService(Context.AlarmService);
+                            AlarmManager alarmManager = (AlarmManager) this.Activity.GetSystemService(Context.AlarmService);
 
                             // The activity is relaunched 250 ms later by the alarm, after the
                             // process has exited.
-                            mgr.Set(AlarmType.Rtc, Java.Lang.JavaSystem.CurrentTimeMillis() + 250, mPendingIntent);
+                            alarmManager.Set(AlarmType.Rtc, Java.Lang.JavaSystem.CurrentTimeMillis() + 250, pendingIntent);
                             Java.Lang.JavaSystem.Exit(0);
                         } );
                     });

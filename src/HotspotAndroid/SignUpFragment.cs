@@ -92,10 +92,10 @@ namespace HotspotAndroid
 				var popup = new PopupMenu(Activity, infoButton);
 				popup.Inflate(Resource.Menu.popup_menu);
 				popup.MenuItemClick += delegate(object s, PopupMenu.MenuItemClickEventArgs ev) {
-					Intent Email = new Intent(Intent.ActionSendto, Android.Net.Uri.FromParts ("mailto","info@app-support.example", null));
-					Email.PutExtra(Intent.ExtraSubject, "I'm Having Trouble Registering or Logging In");
-					Email.PutExtra(Intent.ExtraText, "These are my problems: ");
-					StartActivity(Intent.CreateChooser(Email, "Send email..."));
+					Intent email = new Intent(Intent.ActionSendto, Android.Net.Uri.FromParts ("mailto","info@app-support.example", null));
+					email.PutExtra(Intent.ExtraSubject, "I'm Having Trouble Registering or Logging In");
+					email.PutExtra(Intent.ExtraText, "These are my problems: ");
+					StartActivity(Intent.CreateChooser(email, "Send email..."));
 				} ;
 				popup.Show();
 			};

@@ -211,11 +211,11 @@ namespace HotspotAndroid
                 bottomBar = new LinearLayout(Context);
                 bottomBar.SetBackgroundColor(Android.Graphics.Color.Black);
                 bottomBar.Alpha = 0.5f;
-                var layoutFile = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, heightOfOpacity);
-                layoutFile.AddRule(LayoutRules.AlignParentBottom);
+                var bottomBarLayout = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, heightOfOpacity);
+                bottomBarLayout.AddRule(LayoutRules.AlignParentBottom);
                 // The bar goes in at child index 1, above the pager at index 0 and below the dots
                 // added after it.
-                AddView(bottomBar, 1, layoutFile);
+                AddView(bottomBar, 1, bottomBarLayout);
             }
         }
 
