@@ -29,7 +29,7 @@ namespace HotspotAndroid
             this.viewModel.DetailsViewModel.ViewOnFacebookHandler = delegate() {
                 var uriUrl = viewModel.DetailsViewModel.FacebookUrl;
                 var intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(uriUrl));
-                ((Context)this.Activity).StartActivity(intent);
+                this.Activity.StartActivity(intent);
             };
 		}
 

@@ -177,9 +177,7 @@ namespace HotspotAndroid
 		PageFragmentBase CurrentFragment
 		{
 			get {
-				var fragment = FragmentManager.FindFragmentById (Resource.Id.FragmentContainer);
-				var frag = fragment as PageFragmentBase;
-				return frag;
+				return FragmentManager.FindFragmentById (Resource.Id.FragmentContainer) as PageFragmentBase;
 			}
 		}
 

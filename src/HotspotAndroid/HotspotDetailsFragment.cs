@@ -429,7 +429,7 @@ namespace HotspotAndroid
                     {
                         var transaction = FragmentManager.BeginTransaction ();
                         var fragment = new EventRedemptionConfirmationDialogFragment
-                            (viewModel as SponsoredEventViewModel);
+                            (sponsoredEventModel);
                         var handledDismiss = false;
                         fragment.DialogDismissed += (s, confirmed) => 
                         {

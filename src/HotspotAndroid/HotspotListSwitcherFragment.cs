@@ -65,9 +65,8 @@ namespace HotspotAndroid
 
         private void SponsoredEventSelected (object sender, HotspotShared.SponsoredEventViewModel e)
         {
-            var eventModel = e;
-            var goToDetails = !eventModel.IsReserved;
-            HotspotSelected (this, new HotspotSelectedEventArgs (eventModel, goToDetails));
+            var goToDetails = !e.IsReserved;
+            HotspotSelected (this, new HotspotSelectedEventArgs (e, goToDetails));
         }
 
         public override View OnCreateView(LayoutInflater inflater,ViewGroup container,Bundle savedInstanceState) 

@@ -185,7 +185,7 @@ namespace HotspotAndroid
 			// Translating by scroll minus left pins every page at the current scroll position,
 			// stacking them in place.
 			int translation = scrollX - pageLeft;
-			page.TranslationX = (float)translation;
+			page.TranslationX = translation;
 		}
 
 		private void setSize(View page, float position, float percentage) {

@@ -131,8 +131,7 @@ namespace HotspotAndroid
 						// separately.
 						var dealId = this.IsDeal ? this.beaconModel.id.ToString() : string.Empty;
 						var isEvent = this.IsEvent;
-						var response = HotspotApi.Instance.Payment_PostPaymentNonce(e, dealId, isEvent);
-						return response;
+						return HotspotApi.Instance.Payment_PostPaymentNonce(e, dealId, isEvent);
 					}).ContinueWith(t => {
 						// Success needs a finished task, a response and the server's
 						// dismiss_payment_modal flag. Anything else leaves the screen open with no
@@ -160,8 +159,7 @@ namespace HotspotAndroid
 			});
 
 			Task.Run(()=>{
-				var response = HotspotApi.Instance.Payment_GetClientToken();
-				return response;
+				return HotspotApi.Instance.Payment_GetClientToken();
 			})
 			.ContinueWith(t => {
 				if (t.IsFaulted || !t.Result.Success) {

@@ -110,8 +110,7 @@ namespace HotspotAndroid
         /// </summary>
         public override Java.Lang.Object InstantiateItem(View container, int position)
         {
-            var view = InstantiateItem(container as ViewGroup, position);
-            return view;
+            return InstantiateItem(container as ViewGroup, position);
         }
 
         /// <summary>

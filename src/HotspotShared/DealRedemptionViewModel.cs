@@ -321,7 +321,6 @@ namespace HotspotShared
         public override NeedHelpDialogPresModel GetNeedHelpPresModel()
         {
             var bodyText = string.Format("We buy drinks wholesale from {0} to save you time and money. Present this green voucher to your server - they'll tap it as payment for your drink. You're only charged once through the app. You won't be charged by the bar.", detailsModel.Place.Name);
-            InfoBlurbPresModel.InfoType infoType = InfoBlurbPresModel.InfoType.NeedHelp;
 
             var doc = new NeedHelpDialogPresModel() 
             {
@@ -332,7 +331,7 @@ namespace HotspotShared
                 ReportIssueText = "Report an issue",
                 InfoBlurb = new InfoBlurbPresModel() 
                 {
-                    Type = infoType,
+                    Type = InfoBlurbPresModel.InfoType.NeedHelp,
                     Description = bodyText,
                     Headline = "NEED HELP?"
                 }

@@ -83,8 +83,7 @@ namespace HotspotShared
 			pres.Description = Description;
 			pres.BackgroundColor = ItemColor;
 			pres.ItemType = HomePageViewModel.CurrentItemType.Deals;
-			var timeDesc = string.Empty;
-			pres.TimeDescription = timeDesc;
+			pres.TimeDescription = string.Empty;
 			pres.IsFollowed = json.is_followed;
 			pres.FollowButtonText = json.is_followed ? "FOLLOWING" : "FOLLOW";
 			pres.DealPlaceId = json.place.id;
@@ -178,8 +177,7 @@ namespace HotspotShared
 
 			Utilities.ShowSpinner ();
 			Task.Run (() => {
-				var response = HotspotApi.Instance.Deal_CheckinForDeal (null);
-				return response;
+				return HotspotApi.Instance.Deal_CheckinForDeal (null);
 			}).ContinueWith(t => {
 				Utilities.HideSpinner();
 				// Result is only read when the task did not fault, since reading it would rethrow.

@@ -49,9 +49,8 @@ namespace HotspotShared
 				return; // Only one refresh at a time.
 			}
 			IsLoading = true;
-			Task.Run<ApiResponse<FavoriteFeedApiResponse>> (() => {
-				var result = HotspotApi.Instance.Feed_GetFavoriteFeed ();
-				return result;
+			Task.Run (() => {
+				return HotspotApi.Instance.Feed_GetFavoriteFeed ();
 			}).ContinueWith ((t) => {
 				System.Console.WriteLine ("Received response from Get favorite feed");
 				// On failure the previous feed is kept, and the loading flag is still cleared
@@ -81,8 +80,7 @@ namespace HotspotShared
 
 		public FavoriteFeedItemViewModel ItemAtIndex (int i)
 		{
-			var model = new FavoriteFeedItemViewModel (jsonData.favorite_feed [i]);
-			return model;
+			return new FavoriteFeedItemViewModel (jsonData.favorite_feed [i]);
 		}
 
 		#region Favorite feed item read management
@@ -153,9 +151,8 @@ namespace HotspotShared
 		public void ToggleFollowingForPlace (int dealPlaceId)
 		{
 			Utilities.ShowSpinner ();
-			Task.Run<ApiResponse<ToggleFavoriteApiResponse>> (() => {
-				var result = HotspotApi.Instance.Feed_ToggleFollowingPlace (dealPlaceId);
-				return result;
+			Task.Run (() => {
+				return HotspotApi.Instance.Feed_ToggleFollowingPlace (dealPlaceId);
 			}).ContinueWith ((t) => {
 				// Reloads the feed whether or not the toggle succeeded.
 				Utilities.HideSpinner ();

@@ -257,7 +257,7 @@ namespace HotspotShared
 
 		public virtual bool ShowFreeDrinksInfo {
 			get {
-				return FreeDrinkCount > 0 ? true : false;
+				return FreeDrinkCount > 0;
 			}
 		}
 

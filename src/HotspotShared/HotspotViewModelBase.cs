@@ -46,8 +46,7 @@ namespace HotspotShared
 			{
 				Task.Run(() =>
 						{
-							var hotspotObject = HotspotApi.Instance.Deal_CheckActive(this);
-							return hotspotObject;
+							return HotspotApi.Instance.Deal_CheckActive(this);
 						}
 					).ContinueWith((t) =>
 			      {

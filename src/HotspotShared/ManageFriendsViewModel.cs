@@ -31,8 +31,7 @@ namespace HotspotShared
 		public static void InitInstance ()
 		{
 			Task.Run (() => {
-				var result = HotspotApi.Instance.Friends_ManageList ();
-				return result;
+				return HotspotApi.Instance.Friends_ManageList ();
 			}).ContinueWith ((t) => {
 				// A fault leaves the lists empty and the model marked loading and uninitialized.
 				if (!t.IsFaulted) {

@@ -241,8 +241,7 @@ namespace HotspotShared {
 
             Utilities.ShowSpinner();
             Task.Run(() => {
-                var resp = PostPaymentForEvent();
-                return resp;
+                return PostPaymentForEvent();
             }).ContinueWith(t => {
                 Utilities.HideSpinner();
                 if(!t.IsFaulted) {
@@ -258,8 +257,7 @@ namespace HotspotShared {
         public void PaymentAdded() {
             Utilities.ShowSpinner();
             Task.Run(() => {
-                var resp = CheckinAfterPaymentConfirmed();
-                return resp;
+                return CheckinAfterPaymentConfirmed();
             }).ContinueWith(t => {
                 Utilities.HideSpinner();
                 if(!t.IsFaulted) {

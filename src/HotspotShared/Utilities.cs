@@ -92,8 +92,7 @@ namespace HotspotShared
 		/// </summary>
 		public static string NormalizeAndValidatePhoneNumber (string num)
 		{
-			var rawNum = num;
-			string normalized = new string (rawNum.Where (char.IsDigit).ToArray ());
+			string normalized = new string (num.Where (char.IsDigit).ToArray ());
 
 			// Strip hanging '1' if it is there
 			if (normalized.Length > 0 && normalized [0] == '1') {

@@ -400,8 +400,7 @@ namespace HotspotShared {
                 // The API call runs off the UI thread; the continuation returns to the captured
                 // context to touch UI.
                 Task.Run(() => {
-                    var resp = HotspotApi.Instance.Deal_CheckinForDeal(this);
-                    return resp;
+                    return HotspotApi.Instance.Deal_CheckinForDeal(this);
                 }).ContinueWith((t) => {
                     Utilities.HideSpinner();
                     // Result is only read when the task did not fault, since reading it on a
