@@ -52,7 +52,7 @@ namespace HotspotAndroid
 		{
 			// Fixing this bug on 4.4+
 			// http://stackoverflow.com/questions/22275214/android-4-4-kitkat-webview-involves-javascript-problem
-			if ((int)Build.VERSION.SdkInt >= 19) 
+			if (Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat) 
 			{
 				webView.EvaluateJavascript (js, null);
 			} 

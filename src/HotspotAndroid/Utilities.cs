@@ -624,7 +624,7 @@ namespace HotspotAndroid
         void RunJs(string js) {
             // EvaluateJavascript exists from API 19. Older versions take script through a
             // "javascript:" URL.
-            if ((int) Build.VERSION.SdkInt >= 19)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat)
                 webView.EvaluateJavascript(js, null);
             else 
                 webView.LoadUrl("javascript:" + js);

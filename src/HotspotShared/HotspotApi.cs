@@ -8,6 +8,7 @@ using Newtonsoft.Json;
 using System.Linq;
 using System.Dynamic;
 using System.Globalization;
+using System.Net;
 
 namespace HotspotShared
 {
@@ -387,7 +388,7 @@ namespace HotspotShared
 			request.AddJsonBody(values);
 			
 			var result = client.Execute(request);
-			return new ApiResponse<bool>((int)result.StatusCode == 200, result.StatusCode, result.StatusDescription);
+			return new ApiResponse<bool>(result.StatusCode == HttpStatusCode.OK, result.StatusCode, result.StatusDescription);
 		}
 		
 		public ApiResponse<DealRedemptionJsonModel> Deal_RedeemDeal(int dealId)
@@ -472,7 +473,7 @@ namespace HotspotShared
 			request.AddParameter ("custom_message", message);
 			
 			var result = client.Execute(request);
-			return new ApiResponse<bool>((int)result.StatusCode == 200, result.StatusCode, result.StatusDescription);
+			return new ApiResponse<bool>(result.StatusCode == HttpStatusCode.OK, result.StatusCode, result.StatusDescription);
 		}
 		
 		public void UploadInvitedFriends(IEnumerable<ContactViewModel> contacts)

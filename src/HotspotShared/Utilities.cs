@@ -17,7 +17,7 @@ namespace HotspotShared
 		{
 			// The cast binds to seconds before the multiply, so fractional seconds are dropped; 1
 			// s = 10,000,000 ticks. E.g. 3600.9 gives 01:00:00 on day one of year 1.
-			var ticks = (long)seconds * 1000L * 1000L * 10L;
+			var ticks = (long)seconds * TimeSpan.TicksPerSecond;
 			var time = new DateTime (ticks, DateTimeKind.Utc);
 
 			return time;

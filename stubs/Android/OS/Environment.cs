@@ -28,7 +28,7 @@ namespace Android.OS
 		}
 	}
 
-	public enum BuildVersionCodes { M = 23 }
+	public enum BuildVersionCodes { Kitkat = 19, M = 23 }
 
 	public static class Build
 	{
