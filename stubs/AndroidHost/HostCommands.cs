@@ -1,4 +1,4 @@
-// The host's commands (DESIGN.md section 4), shared by the console host and the tests: each runs one line against
+// The host's commands, shared by the console host and the tests: each runs one line against
 // the app through the stand-in's host API (Android.Host.AndroidDevice), lets the app run until idle and answers
 // the screen.
 using System;

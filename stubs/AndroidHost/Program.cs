@@ -1,4 +1,4 @@
-// The console host: does Android's part for the app (DESIGN.md section 4). Starts the server replacement in this
+// The console host: does Android's part for the app. Starts the server replacement in this
 // process unless HOTSPOT_API_URL names a server, starts the app's main launcher activity, prints the screen, then
 // runs the commands read from standard input (one a line) until EOF, quit, or the app exits.
 using System;

@@ -47,7 +47,7 @@ public class CheckinTests
 			additional_info = "Tonight only.", total_check_ins = 7, hours = new List<HoursJsonModel> { new HoursJsonModel { days = days, start = 0, end = 86400 } } }
 	};
 
-	// ---- jobs through the host ----
+	// ---- through the host ----
 
 	[Fact]
 	public void VenueDetailsShowTheVenueAndAreTracked()

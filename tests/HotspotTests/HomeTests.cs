@@ -22,7 +22,7 @@ public class HomeTests : IDisposable
 		}
 	}
 
-	// ---- jobs through the host ----
+	// ---- through the host ----
 
 	[Fact]
 	public void HomeListShowsWhatIsNearTheDevice()

@@ -10,7 +10,7 @@ namespace HotspotTests;
 
 public class SignupTests
 {
-	// ---- jobs ----
+	// ---- through the host ----
 
 	[Fact]
 	public void LaunchOpensSignUpOrHomeWithTheSavedTokenAndClientVersion()
