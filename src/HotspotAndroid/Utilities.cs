@@ -222,7 +222,6 @@ namespace HotspotAndroid
         void PerformLayout() {
             // PerformLayout rebuilds every dot from the adapter's Count. It dereferences the
             // adapter, so SetAdapter has to run first.
-            this.dots = new List<ImageView>();
             this.dotContainer.RemoveAllViews();
 
             this.dots = new List<ImageView>();

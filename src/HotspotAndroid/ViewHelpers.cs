@@ -33,8 +33,7 @@ namespace HotspotAndroid
 			if (!simple)
 			{
 				var descriptionText = view.FindViewById<TextView>(Resource.Id.CardDescriptionText);
-				// The !simple test here is always true inside this block.
-				descriptionText.Visibility = viewData.IsDescriptionVisible && !simple ? ViewStates.Visible : ViewStates.Gone;
+				descriptionText.Visibility = viewData.IsDescriptionVisible ? ViewStates.Visible : ViewStates.Gone;
 				if (viewData.IsDescriptionVisible) {
 					descriptionText.TextFormatted = AndroidUtilities.GetFormattedText (viewData.Description);
 					descriptionText.SetBackgroundColor (viewData.BackgroundColor.AndroidColor);
@@ -44,7 +43,7 @@ namespace HotspotAndroid
 			if (!simple)
 			{
 				var timesText = view.FindViewById<TextView> (Resource.Id.CardTimeDescriptionText);
-				timesText.Visibility = viewData.IsTimeDescriptionVisible && !simple ? ViewStates.Visible : ViewStates.Gone;
+				timesText.Visibility = viewData.IsTimeDescriptionVisible ? ViewStates.Visible : ViewStates.Gone;
 				if (viewData.IsTimeDescriptionVisible)
 					timesText.Text = viewData.TimeDescription;
 			}
